@@ -1,0 +1,32 @@
+using UnityEngine;
+using FenraRix;
+
+public class Begin : MonoBehaviour
+{
+    private LiveGrushScript _LiveGrushScript;
+    public AudioSource bg;
+    // Use this for initialization
+    void Start()
+    {
+
+    }
+
+    // Update is called once per frame
+    void Update()
+    {
+
+    }
+    
+    /// <summary>
+    /// Signals the device button as pushed; _LiveGrushScript must be assigned first.
+    /// </summary>
+    public void mMakeVisibility()
+    {
+        _LiveGrushScript.ButtonPushed = true;
+    }
+
+    public void playBg()
+    {
+        bg.Play();
+    }
+}

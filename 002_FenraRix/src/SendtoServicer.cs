@@ -1,0 +1,13 @@
+using UnityEngine;
+using UnityEngine.UI;
+public class SendtoServicer : MonoBehaviour
+{
+    string text;
+    public InputField inputfield;
+    public void Sendmessage()
+    {
+        // Uses the same "column|value" comma-joined format as the child insert.
+        text = "t_feedback_people_id|" + UserInfoManager.GetInstance().userId + ",t_feedback_content|" + inputfield.text;
+        BackServer.GetInstance().PostToServer_Insert("t_feedback_info", text);
+    }
+}
