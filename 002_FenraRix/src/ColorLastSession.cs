@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System;
 using System.Globalization;
 using UnityEngine.UI;
-using GrushMethod;
 using GrushDataManage;
 
 /// <summary>

@@ -5,6 +5,7 @@ using UnityEngine.UI;
 using FenraRix;
 using System;
 using LitJson;
+using GrushDataManage;
 
 /// <summary>
 /// Game screen driven by brush tooth events: times each tooth surface, blinks the tooth being

@@ -72,7 +72,7 @@ public class ProfileSeting : MonoBehaviour {
 
     public void setUserName()
     {
-        userName.text = UserInfoManager.GetInstance().User_name;
+        userName.text = UserInfoManager.GetInstance().UserName;
     }  
     public void openService(int i){
 		GameObject WhoutilitySelf = GameObject.Find("UI_Utilities");

@@ -139,7 +139,7 @@ public class TransparentTeeth : MonoBehaviour
         if (newSurface.Identifier == ToothSurfaceScript.Position.Biting)
             return (1);
 
-        if (newSurface.Identifier == ToothSurfaceScript.Position.Interior)
+        if (newSurface.Identifier == ToothSurfaceScript.Position.Inside)
             return (2);
 
         return (0);

@@ -16,7 +16,7 @@ public class mybutton : MonoBehaviour
     public void Personalinformationbutton()
     {
         myUIgameobject[0].SetActive(true);
-        name.text = user.detailName;
+        name.text = user.UserName;
     }
     public void dentlistlinformationbutton()
     {

@@ -247,7 +247,7 @@ public class LiveGrushScript : MonoBehaviour
         _connectedDeviceName = string.Empty;
         BluetoothLEHardwareInterface.Log("connected false in reset");
         BluetoothIndicator.State = BluetoothIndicatorScript.States.Disconnect;
-        _connected = false;
+        _connected = Game.mBlueToothOpened = false;
         ButtonPushed = false;
         _disconnecting = false;
         _originFound = false;
@@ -347,8 +347,8 @@ public class LiveGrushScript : MonoBehaviour
 
     public bool IsLower;
     public bool Initialized = false;
-    public GrushAPIScript.TeethOrder _lastTeethOrder = GrushAPIScript.TeethOrder.UpperLeft;
-    public GrushAPIScript.TeethOrder TeethOrder = GrushAPIScript.TeethOrder.UpperLeft;
+    public GrushAPIScript.TeethOrder _lastTeethOrder = GrushAPIScript.TeethOrder.LeftToRight;
+    public GrushAPIScript.TeethOrder TeethOrder = GrushAPIScript.TeethOrder.LeftToRight;
 
     void Update()
     {
@@ -563,7 +563,7 @@ public class LiveGrushScript : MonoBehaviour
                         }
                         else if (_subscribedToQuat == 2 && _subscribedToAccel == 2 && (_canSubscribeUpload == false || (_subscribedToGrushOTA > 0 && _subscribedToUpload > 0)))
                         {
-                                _connected = true;
+                                _connected = Game.mBlueToothOpened = true;
                                 _state = States.None;
                                 _timeout = 2f;
                                 _lastMessageTime = Time.time;

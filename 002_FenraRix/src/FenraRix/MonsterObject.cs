@@ -521,7 +521,7 @@ namespace FenraRix
 	{
 		//convert toothUpdate to match position
 		if(checkIfSameToothPlacement(toothUpdate) 
-			&& toothUpdate.Type == ToothUpdateScript.UpdateType.Brush
+			&& toothUpdate.Type == ToothUpdateScript.UpdateType.Enter
 			&& currentSurface < 24
           )
 		{

@@ -244,7 +244,7 @@ public class MonsterObjectWithoutMonsterScript : MonoBehaviour
     {
         // Any other update, whether a different surface or a type other than SurfaceDown, stops
         // the attack.
-        if (checkIfSameToothPlacement(toothUpdate) && toothUpdate.Type == ToothUpdateType.SurfaceDown)
+        if (checkIfSameToothPlacement(toothUpdate) && toothUpdate.Type == ToothUpdateScript.UpdateType.Enter)
         {
             currentActive = true;
         }

@@ -282,7 +282,7 @@ public class MonsterObject_Touch : MonoBehaviour {
 	public void OnToothUpdate (ToothUpdateScript toothUpdate) {
 		// Any other update, whether a different surface or a type other than SurfaceDown, stops
 		// the attack.
-		if (checkIfSameToothPlacement (toothUpdate) && toothUpdate.Type == ToothUpdateType.SurfaceDown) {
+		if (checkIfSameToothPlacement (toothUpdate) && toothUpdate.Type == ToothUpdateScript.UpdateType.Enter) {
 			currentActive = true;
 		} else {
 			currentActive = false;

@@ -169,7 +169,7 @@ namespace FenraRix
          */
         private void ActivateTimeCounting(ToothUpdateScript toothUpdate)
         {
-            if (toothUpdate.Type == ToothUpdateType.Enter)
+            if (toothUpdate.Type == ToothUpdateScript.UpdateType.Enter)
             {
                 currentActive = true;
                 compareTime = toothUpdate.ToothSurface.EnterTime;

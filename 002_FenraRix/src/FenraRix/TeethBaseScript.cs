@@ -6,7 +6,7 @@ namespace FenraRix
     public class TeethBaseScript : MonoBehaviour
     {
 
-        public PelvirioAPIScript PelvirioAPI;
+        public GrushAPIScript GrushAPI;
 
         public List<TeethRowScript> RowList;
 
@@ -40,9 +40,9 @@ namespace FenraRix
         public void OnToothTrigger(ToothUpdateScript toothUpdate)
         {
             // You can redirect this call to the FenraRix gateway, in order to get the FenraRix handle the tooth update action
-            if (PelvirioAPI != null && toothUpdate != null)
+            if (GrushAPI != null && toothUpdate != null)
             {
-                PelvirioAPI.TriggerToothUpdate(toothUpdate);
+                GrushAPI.TriggerToothUpdate(toothUpdate);
             }
         }
 
@@ -50,7 +50,7 @@ namespace FenraRix
         /// Each row decides its own direction from its first identifier, so one order is enough for
         /// both rows.
         /// </summary>
-        public void SetTeethOrder(PelvirioAPIScript.TeethOrder order)
+        public void SetTeethOrder(GrushAPIScript.TeethOrder order)
         {
             foreach (TeethRowScript row in RowList)
             {

@@ -75,9 +75,9 @@ namespace FenraRix
             }
         }
 
-        public void SetTeethOrder(PelvirioAPIScript.TeethOrder order)
+        public void SetTeethOrder(GrushAPIScript.TeethOrder order)
         {
-            bool ltr = (order == PelvirioAPIScript.TeethOrder.LeftToRight) ? true : false;
+            bool ltr = (order == GrushAPIScript.TeethOrder.LeftToRight) ? true : false;
 
             char incr = (ltr == false) ? 'J' : 'A';
 

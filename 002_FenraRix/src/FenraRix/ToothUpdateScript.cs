@@ -31,9 +31,9 @@ namespace FenraRix
 
                 float result = 0.0f;
 
-                if (PelvirioAPIScript.Instance != null)
+                if (GrushAPIScript.Instance != null)
                 {
-                    result = PelvirioAPIScript.Instance.LivePelvirio.PelvirioGumAngle;
+                    result = GrushAPIScript.Instance.LiveGrush.GrushGumAngle;
                 }
 
                 return result;

@@ -115,7 +115,7 @@ namespace Ricimi
 			else {
 				rects [9].SetActive (false);
 				rects [2].SetActive (true);
-				ManageLogin.GetInstance().ReLogIn();
+				LoginTest.GetInstance().LogIn();
 			}
 		}
 
