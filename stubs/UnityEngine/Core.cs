@@ -463,7 +463,17 @@ namespace UnityEngine
         internal Transform parentT;
         internal readonly List<Transform> children = new List<Transform>();
         public Vector3 localPosition = Vector3.zero;
-        public Quaternion localRotation = Quaternion.identity;
+        Quaternion local = Quaternion.identity;
+        // Stored normalized as the engine does; a zero quaternion (a default field) reads as identity.
+        public Quaternion localRotation
+        {
+            get { return local; }
+            set
+            {
+                float n = (float)Math.Sqrt(value.x * value.x + value.y * value.y + value.z * value.z + value.w * value.w);
+                local = n < 1e-6f ? Quaternion.identity : new Quaternion(value.x / n, value.y / n, value.z / n, value.w / n);
+            }
+        }
         public Vector3 localScale = Vector3.one;
 
         public Transform parent
