@@ -13,7 +13,7 @@ public class BackServer : MonoBehaviour
     /// <summary>
     /// 服务器IP地址
     /// </summary>
-    private string serverAddress;
+    public string serverAddress = "http://203.0.113.14/App/";
 
     /// <summary>
     /// 插入操作地址
@@ -147,7 +147,6 @@ public class BackServer : MonoBehaviour
             _myServer = this;
         }
 
-        serverAddress = "http://203.0.113.14/App/"; //服务器IP
         //================================================插入IP地址=====================================================//
         insertAddress.Add("t_parent_info", "login/register.do");               //插入老家长账户信息
         insertAddress.Add("t_feedback_info", "feedback/createNewFeedback.do"); //插入反馈信息

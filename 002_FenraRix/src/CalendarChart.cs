@@ -10,6 +10,7 @@ using UnityEngine;
 public class MonthDataGraph : MonoBehaviour
 {
 	public MultipleGraphDemo GraphDemo;
+	public string statsHost = "203.0.113.10:8888";
         
 	void Start()
 	{
@@ -29,7 +30,7 @@ public class MonthDataGraph : MonoBehaviour
 		string startStr = start.ToString("yyyy-MM-dd");
 		string endStr = end.ToString ("yyyy-MM-dd");
 		Debug.Log ("range "+startStr +" "+ endStr);
-		string requestURL = "203.0.113.10:8888/App/point/selectDateRangeAvgPoint.do?startDate=" + startStr + 
+		string requestURL = statsHost + "/App/point/selectDateRangeAvgPoint.do?startDate=" + startStr + 
 			"&endDate=" + endStr + 
 			"&t_grusher_id=" + UserInfoManager.GetInstance().Grush_ID;
 		Debug.Log (requestURL);

@@ -15,6 +15,7 @@ public class UserAnalytic : MonoBehaviour
     public Dropdown dropdown;
     public GameObject bg;
     public MultipleGraphDemo GraphDemo;
+    public string statsHost = "203.0.113.10:8888";
     public Text avg_time;
     public Text Year_Info;
     public Text dayMtoN, dayMtoN2, WeekMtoN, MonthMtoN, daybrushtimemin, daybrushtimes, Weekbrushtimemin, Weekbrushtimes, Monthbrushtimemin, Monthbrushtimes, Monthscoreavg;
@@ -89,13 +90,13 @@ public class UserAnalytic : MonoBehaviour
         string endday = end.ToString("yyyy-MM-dd");
 
         Debug.Log("range " + startday + " " + endday);
-        string request = "203.0.113.10:8888/App/point/selectDateRangeAvgPoint.do?" + "startDate=" + startday + "&endDate=" + endday + "&t_grusher_id=" + UserInfoManager.GetInstance().Grush_ID;
+        string request = statsHost + "/App/point/selectDateRangeAvgPoint.do?" + "startDate=" + startday + "&endDate=" + endday + "&t_grusher_id=" + UserInfoManager.GetInstance().Grush_ID;
         Debug.Log(request);
         // Each range starts two coroutines that run at the same time, so their callbacks can
         // arrive in either order. The strday value routes each result to its labels.
         StartCoroutine(requestHelper("rangeSearch", request, strday));
 
-        string request2 = "203.0.113.10:8888/Grush/point/AvgBrushTime.do?" + "startDate=" + startday + "&endDate=" + endday + "&t_grusher_id=" + UserInfoManager.GetInstance().Grush_ID;
+        string request2 = statsHost + "/Grush/point/AvgBrushTime.do?" + "startDate=" + startday + "&endDate=" + endday + "&t_grusher_id=" + UserInfoManager.GetInstance().Grush_ID;
         Debug.Log(request2);
         StartCoroutine(requestHelper("avgBrushTime", request2, strday));
     }
