@@ -16,6 +16,8 @@ public class BrushingScene
     public SoundController Sound;
     public PauseTheGameScript Pause;
     public TeethBaseScript TeethBase;
+    public FollowTranslationScript Translation;
+    public FollowRotationScript Rotation;
     public Text Status, Battery;
     public Collider Brush;
 
@@ -88,10 +90,16 @@ public class BrushingScene
         }
         s.LiveGrush.bluetoothMessage = s.Messages;
 
-        // The pivot that carries the brush's collider over the teeth.
+        // The pivot that carries the brush's collider over the teeth: it moves on the arch with the
+        // brush's twist, and its child turns with the brush on the upper or lower side.
         var pivot = Add("MainPivot", root);
         pivot.tag = "PelvirioMainPivot";
-        var brush = Add<Collider>("ToothBrush", pivot.transform);
+        s.Translation = pivot.AddComponent<FollowTranslationScript>();
+        s.Translation.FollowTransform = s.LiveGrush;
+        s.Rotation = Add<FollowRotationScript>("RotationPivot", pivot.transform);
+        s.Rotation.FollowTransform = s.LiveGrush;
+        s.Rotation.transform.localPosition = new Vector3(0, 1, 0);
+        var brush = Add<Collider>("ToothBrush", s.Rotation.transform);
         brush.tag = "ToothBrush";
         s.Brush = brush;
 

@@ -8,7 +8,7 @@ public class Begin : MonoBehaviour
     // Use this for initialization
     void Start()
     {
-
+        _LiveGrushScript = FindObjectOfType<LiveGrushScript>();
     }
 
     // Update is called once per frame
@@ -18,7 +18,7 @@ public class Begin : MonoBehaviour
     }
     
     /// <summary>
-    /// Signals the device button as pushed; _LiveGrushScript must be assigned first.
+    /// Signals the device button as pushed to the scene's LiveGrush, found in Start.
     /// </summary>
     public void mMakeVisibility()
     {

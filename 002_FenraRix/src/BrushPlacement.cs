@@ -28,14 +28,14 @@ public class BrushPlacement : MonoBehaviour {
 
 
 	/// <summary>
-	/// Shows the third and fourth dash-separated fields of the update's text; fewer than four
-	/// fields throws.
+	/// Shows the first and second dash-separated fields of the update's text: the tooth and the
+	/// surface.
 	/// </summary>
 	void OnToothUpdate(ToothUpdateScript toothUpdate) {
 
 		string[] splitArray = splitToothUpdate (toothUpdate);
 
-		theText.text = splitArray [2] + " " + splitArray [3];
+		theText.text = splitArray [0] + " " + splitArray [1];
 	}
 
 

@@ -119,7 +119,9 @@ namespace UnityEngine
         public static void Box(Rect position, string text) { }
         public static void Box(Rect position, string text, GUIStyle style) { }
         public static void Label(Rect position, string text, GUIStyle style) { }
-        public static string TextArea(Rect position, string text) { return text; }
+        // The text of the last TextArea, for a host to read what an overlay shows.
+        public static string TextAreaShown;
+        public static string TextArea(Rect position, string text) { TextAreaShown = text; return text; }
     }
 
     public static class GUILayout

@@ -327,6 +327,7 @@ public class LiveGrushScript : MonoBehaviour
     }
 
 	void Start () {
+		BrushEven = BrushBattery;
 		if (GrushButtonPush != null)
 		{
 			GrushButtonPush.gameObject.SetActive(true);
