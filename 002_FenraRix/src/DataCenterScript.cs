@@ -105,8 +105,8 @@ public class DataCenterScript : MonoBehaviour {
 		for(int i = 0 ; i < surfaces.Count; i+=3)
 		{
 			// Each i++ steps to the next surface and the loop adds 3 more, so i grows by 6 per
-			// pass; pairs index i with i+3, and on the last pass 3+i passes index 59, so the list
-			// index can go out of range.
+			// pass; pairs each surface of one letter with the same surface of the next (A with B,
+			// C with D, ... S with T), the last pass reaching index 59.
 			currentGrushSessionData.EqualizePair(surfaces[i], surfaces[3+i++]);
 			currentGrushSessionData.EqualizePair(surfaces[i], surfaces[3+i++]);
 			currentGrushSessionData.EqualizePair(surfaces[i], surfaces[3+i++]);
@@ -300,10 +300,11 @@ public class DataCenterScript : MonoBehaviour {
     
    
 	/// <summary>
-	/// surfaceID is unused; only the factor is counted.
+	/// Keeps the surface's factor for the saved session and counts it in the score.
 	/// </summary>
 	public void AddGrushSessionData(string surfaceID , int factor)
 	{
+		currentGrushSessionData.AddGrushFactor (surfaceID, factor);
 		grushFactorCount.AddFactor (factor);
 
 	}
@@ -365,6 +366,7 @@ public class DataCenterScript : MonoBehaviour {
     /// </summary>
     void OnLastMonsterGone()
     {
+        FinalizeGrushFactor();
         Save();
     }
 

@@ -1,6 +1,7 @@
 using System;
 using System.IO;
-using System.Runtime.Serialization.Formatters.Binary;
+using System.Xml;
+using System.Xml.Serialization;
 using FenraRix;
 using UnityEngine;
 using UnityEngine.UI;
@@ -124,9 +125,9 @@ public class Rotate : MonoBehaviour
     {
         if (File.Exists(Application.persistentDataPath + "/lastGrushSession.dat"))
         {
-            BinaryFormatter bf = new BinaryFormatter();
+            XmlSerializer serializer = new XmlSerializer(typeof(TMPLastGrushSession));
             FileStream file = File.Open(Application.persistentDataPath + "/lastGrushSession.dat", FileMode.Open);
-            lastGrushSessionData = (TMPLastGrushSession)bf.Deserialize(file);
+            lastGrushSessionData = (TMPLastGrushSession)serializer.Deserialize(XmlReader.Create(file));
             file.Close();
             if (lastGrushSessionData != null)
             {

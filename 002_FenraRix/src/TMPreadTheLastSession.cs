@@ -1,7 +1,8 @@
 using UnityEngine;
 using UnityEngine.UI;
 using System.IO;
-using System.Runtime.Serialization.Formatters.Binary;
+using System.Xml;
+using System.Xml.Serialization;
 
 public class TMPreadTheLastSession : MonoBehaviour
 {
@@ -42,10 +43,11 @@ public class TMPreadTheLastSession : MonoBehaviour
     {
         if (File.Exists(Application.persistentDataPath + "/lastGrushSession.dat"))
         {
-            BinaryFormatter bf = new BinaryFormatter();
+            XmlSerializer serializer = new XmlSerializer(typeof(TMPLastGrushSession));
             FileStream file = File.Open(Application.persistentDataPath + "/lastGrushSession.dat", FileMode.Open);
-            // The cast fails if the file holds any type other than TMPLastGrushSession.
-            lastGrushSessionData = (TMPLastGrushSession)bf.Deserialize(file);
+            // Read as DataCenterScript.Save writes it; Deserialize throws if the file holds anything
+            // other than that XML.
+            lastGrushSessionData = (TMPLastGrushSession)serializer.Deserialize(XmlReader.Create(file));
             file.Close();
             if (lastGrushSessionData != null)
                 return true;

@@ -338,6 +338,8 @@ namespace UnityEngine
         internal void DestroyNow()
         {
             if (destroyed) return;
+            // As in Unity, the object's scripts are disabled while its children are still there.
+            foreach (var c in components.ToList()) if (!(c is Transform)) RemoveComponent(c);
             foreach (var child in transform.children.ToList()) child.gameObject.DestroyNow();
             foreach (var c in components.ToList()) RemoveComponent(c);
             destroyed = true;
@@ -587,7 +589,9 @@ namespace UnityEngine
     public static class Application
     {
         public static SystemLanguage systemLanguage { get; set; } = SystemLanguage.English;
-        public static string persistentDataPath { get; set; } = Path.Combine(Path.GetTempPath(), "FenraRix");
+        // Like Unity's, the folder exists whenever a script asks for it.
+        static string dataPath = Path.Combine(Path.GetTempPath(), "FenraRix");
+        public static string persistentDataPath { get { Directory.CreateDirectory(dataPath); return dataPath; } set { dataPath = value; } }
         public static bool runInBackground { get; set; }
         public static bool isEditor { get { return false; } }
         public static NetworkReachability internetReachability { get; set; } = NetworkReachability.ReachableViaLocalAreaNetwork;

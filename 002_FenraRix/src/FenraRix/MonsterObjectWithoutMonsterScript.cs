@@ -282,7 +282,7 @@ public class MonsterObjectWithoutMonsterScript : MonoBehaviour
             }
             // Every ID in theOrder needs a matching surface under teethBase. A null slot makes
             // this line throw.
-            Instantiate(monsterPrefab, SurfaceList[currentSurface].transform.position, Quaternion.identity);
+            activeMonster = Instantiate(monsterPrefab, SurfaceList[currentSurface].transform.position, Quaternion.identity).GetComponent<MonsterScript>();
             eventController.NewMonsterPlacement(SurfaceList[currentSurface]);
 
             // Reset so contact and time from the previous surface do not carry over.
