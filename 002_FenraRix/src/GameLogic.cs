@@ -275,9 +275,9 @@ public class GameLogic : MonoBehaviour
                 if (toothObjs[i].IsActive() == true)
                 {
                     toothObjs[i].gameObject.SetActive(false);
-                    // Each blink toggles the tooth together with one neighbour. Indices below 8,
+                    // Each blink toggles the tooth together with one neighbour. Indices up to 8,
                     // and 16–23, pair with i+1, and the rest pair with i-1.
-                    if (i < 8 || (i >= 16 && i <= 23))
+                    if (i <= 8 || (i >= 16 && i <= 23))
                     {
                         toothObjs[i + 1].gameObject.SetActive(false);
                     }
@@ -1257,9 +1257,10 @@ public class GameLogic : MonoBehaviour
                 if (str[2] == "Enter")
                 {
                     currentTooth = toothUpdate.ToString().Split('-')[0];
-                    // Int32.Parse throws if the first field is not numeric, and that would stop
-                    // this handler.
-                    int tooth = Int32.Parse(currentTooth);
+                    // A tooth that is not numbered (Tooth Castle's letter teeth) gives 0 and
+                    // matches none of the numbered teeth below.
+                    int tooth;
+                    Int32.TryParse(currentTooth, out tooth);
 
 
                     currentSurface = toothUpdate.ToString().Split('-')[1];

@@ -25,7 +25,8 @@ public class time : MonoBehaviour
 
     void Update()
     {
-        // Only while the round runs: after the last monster CountDown empties the clock.
+        // Only while the round runs. After the last monster CountDown empties the clock, until the
+        // brush's button, still pushed, starts MonsterObject's round again the next frame.
         if (monster != null && monster.started && monster.TotalTime2 > 0)
         {
             cooldown.fillAmount = Mathf.Clamp01(monster.TotalTime / monster.TotalTime2);

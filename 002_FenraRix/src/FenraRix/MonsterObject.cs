@@ -222,8 +222,6 @@ namespace FenraRix
 			}
 			if(TotalTime <= 0 && !isfinish)
 			{
-				gamelogic.OpenOverbrush();
-				
 				gamelogic.recoverUpper();
 				
 				this.isfinish = true;
@@ -235,6 +233,8 @@ namespace FenraRix
 				{}
 				
 				gamelogic.lowerUpload();
+				// The summary reads back the session's time and teeth the two calls above store.
+				gamelogic.OpenOverbrush();
 			}
 			if(currentActive)
 			{
@@ -318,7 +318,8 @@ namespace FenraRix
 		String teethPosition = FindSurfaceID(SurfaceList[currentSurface]);
 		UnityEngine.Debug.Log(teethPosition + factor.ToString());
 		DataFinalize(teethPosition,factor,TeethCount);
-		dataCenter.AddGrushSessionData(teethPosition,factor);
+		// The data centre names surfaces by tooth and o, i or b (e.g. "Eo", "Ab").
+		dataCenter.AddGrushSessionData(teethPosition.Replace("_outside","o").Replace("_inside","i").Replace("_up","b"),factor);
 	}
 		
 		private void DataFinalize(string Id,int factor,int teeth)
