@@ -53,7 +53,7 @@ public class AppServer : IDisposable
             { "login/selectBrushAmTime.do", f => Day(f).Where(e => Get(e, "t_brush_tooth_event_time_interval") == "1").LastOrDefault() ?? new Dictionary<string, string>() },
             { "login/selectBrushPmTime.do", f => Day(f).Where(e => Get(e, "t_brush_tooth_event_time_interval") == "2").LastOrDefault() ?? new Dictionary<string, string>() },
             { "login/selectMaxPoint.do", f => Day(f).Any() ? One("t_point", Day(f).Max(e => (int)Num(e, "t_point")).ToString()) : new Dictionary<string, object>() },
-            { "login/selecttodayfromMonthfirstday.do", f => One("TimeArray", Where(Events, f).Where(e => Date(e).CompareTo(f["t_data_time"].Substring(0, 8) + "01") >= 0 && Date(e).CompareTo(f["t_data_time"]) <= 0).ToList()) },
+            { "login/selecttodayfromMonthfirstday.do", f => One("TimeArray", Where(Events, f).Where(e => Date(e).CompareTo(f["t_data_time"].Substring(0, 8) + "01") >= 0 && Date(e).CompareTo(f["t_data_time"]) <= 0).OrderBy(When).ToList()) },
             { "point/selectMonthAvgPoint.do", f => One("monthlyAvgArrays", Averages(f, d => d.Year == int.Parse(f["yearNo"]) && d.Month == int.Parse(f["monthNo"]))) },
             { "point/selectWeekAvgPoint.do", f => One("weeklyAvgArrays", Averages(f, d => d.Year == int.Parse(f["yearNo"]) && new GregorianCalendar().GetWeekOfYear(d, CalendarWeekRule.FirstDay, DayOfWeek.Sunday) - 1 == int.Parse(f["weekNo"]))) },
             { "login/selectBrushAmData.do", f => One("amBrushDataArray", LastSession(Where(Surfaces, f).Where(r => Date(r) == f["t_data_time"] && When(r).Hour <= 12))) },

@@ -66,7 +66,7 @@ public class Childs : MonoBehaviour
     {
         Transform avatar = ui == 2 ? transform.GetChild(3).GetChild(2) : transform.GetChild(2).GetChild(2);
         avatar.GetComponent<Image>().sprite = UIManager.GetInstance().AvatarChoose[grusherHeadIndex];
-        GetComponentInChildren<Text>().text = grusherName;
+        GetComponentInChildren<Text>(true).text = grusherName;
         Client client = Client.GetIntance();
         if (client != null && !string.IsNullOrEmpty(grusherId))
         {

@@ -55,7 +55,7 @@ public class LoginTest : MonoBehaviour {
     {
        
         var lastAccount = PlayerPrefs.GetString("LastAccount");
-        var password = PlayerPrefs.GetString("Password");
+        var password = PlayerPrefs.GetString(lastAccount + "Password");
 
         Debug.Log("lastAccount: " + lastAccount);
         Debug.Log("password set: " + (password != string.Empty));

@@ -24,6 +24,7 @@ public class RegNewGrusherScript : MonoBehaviour
     void Start()
     {
         grusherData = new GrusherData();
+        dataCenter = FindObjectOfType<DataCenterScript>();
     }
 
     // Update is called once per frame

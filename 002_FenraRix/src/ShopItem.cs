@@ -39,6 +39,7 @@ public class ShopItem : MonoBehaviour
         this.Grushername = child.grusherName;
         this.GrusherAge = child.grusherage;
         this.GrusherAvatar = child.grusherHeadIndex;
+        BackServer.GetInstance().PostTo_SelectInfo("selectShopInfo", "t_grusher_id|" + t_GrushId);
     }
     public static ShopItem GetInstance() { return _ShopItem; }
     public class GoldInfo

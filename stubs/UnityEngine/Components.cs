@@ -116,8 +116,10 @@ namespace UnityEngine
         public static readonly HashSet<string> Clicks = new HashSet<string>();
         public static GUISkin skin { get; } = new GUISkin();
         public static bool Button(Rect position, string text) { return Clicks.Remove(text); }
-        public static void Box(Rect position, string text) { }
-        public static void Box(Rect position, string text, GUIStyle style) { }
+        // The text of the last Box drawn, for a host to read a message box.
+        public static string BoxShown;
+        public static void Box(Rect position, string text) { BoxShown = text; }
+        public static void Box(Rect position, string text, GUIStyle style) { BoxShown = text; }
         public static void Label(Rect position, string text, GUIStyle style) { }
         // The text of the last TextArea, for a host to read what an overlay shows.
         public static string TextAreaShown;

@@ -357,6 +357,7 @@ namespace UnityEngine
         public override string name { get { return go.name; } set { go.name = value; } }
         public T GetComponent<T>() { return go.GetComponent<T>(); }
         public T GetComponentInChildren<T>() { return transform.ChildComponents<T>().FirstOrDefault(); }
+        public T GetComponentInChildren<T>(bool includeInactive) { return includeInactive ? transform.Subtree().SelectMany(g => g.components.OfType<T>()).FirstOrDefault() : GetComponentInChildren<T>(); }
         public T[] GetComponentsInChildren<T>() { return transform.ChildComponents<T>().ToArray(); }
         public T GetComponentInParent<T>()
         {
