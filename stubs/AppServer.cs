@@ -65,7 +65,7 @@ public class AppServer : IDisposable
             // deletes: the rows whose first field matches
             { "grusher/deleteGrusherInfo.do", f => One("msg", Rows(Children).RemoveAll(r => Get(r, f.Keys.First()) == f.Values.First()) + " deleted") },
             { "login/deleteParents.do", f => One("msg", Rows(Parents).RemoveAll(r => Get(r, f.Keys.First()) == f.Values.First()) + " deleted") },
-            // statistics GETs: per day with events, the average score of the morning, evening and whole day
+            // statistics GETs: per day of the range, the average score of the morning, evening and whole day
             { "point/selectDateRangeAvgPoint.do", Range },
             { "Grush/point/AvgBrushTime.do", f => One("RangeAvgTime", InRange(f).Select(e => Num(e, "t_brush_tooth_event_duration")).DefaultIfEmpty(0).Average().ToString(CultureInfo.InvariantCulture)) },
         };
@@ -120,23 +120,29 @@ public class AppServer : IDisposable
             HttpListenerContext c;
             try { c = listener.GetContext(); }
             catch (Exception) { return; }
-            string path = c.Request.Url.AbsolutePath.TrimStart('/');
-            if (path.StartsWith("App/")) path = path.Substring(4);
-            var req = new Request { Path = path, Form = Parse(new StreamReader(c.Request.InputStream, Encoding.UTF8).ReadToEnd()), Query = Parse(c.Request.Url.Query.TrimStart('?')) };
-            lock (Requests) Requests.Add(req);
-            var f = new Dictionary<string, string>(req.Form);
-            foreach (var kv in req.Query) f[kv.Key] = kv.Value;
-            Func<Dictionary<string, string>, object> op;
-            string reply = "";
-            if (!ops.TryGetValue(path, out op)) c.Response.StatusCode = 404;
-            else
-                try { reply = JsonMapper.ToJson(op(f)); }
-                catch (Exception e) { c.Response.StatusCode = 500; reply = e.Message; }
-            byte[] bytes = Encoding.UTF8.GetBytes(reply);
-            c.Response.ContentType = "application/json; charset=utf-8";
-            c.Response.OutputStream.Write(bytes, 0, bytes.Length);
-            c.Response.Close();
+            // A reply cut off by Dispose must not take the process down with it.
+            try { Answer(c); } catch (Exception) { }
         }
+    }
+
+    void Answer(HttpListenerContext c)
+    {
+        string path = c.Request.Url.AbsolutePath.TrimStart('/');
+        if (path.StartsWith("App/")) path = path.Substring(4);
+        var req = new Request { Path = path, Form = Parse(new StreamReader(c.Request.InputStream, Encoding.UTF8).ReadToEnd()), Query = Parse(c.Request.Url.Query.TrimStart('?')) };
+        lock (Requests) Requests.Add(req);
+        var f = new Dictionary<string, string>(req.Form);
+        foreach (var kv in req.Query) f[kv.Key] = kv.Value;
+        Func<Dictionary<string, string>, object> op;
+        string reply = "";
+        if (!ops.TryGetValue(path, out op)) c.Response.StatusCode = 404;
+        else
+            try { reply = JsonMapper.ToJson(op(f)); }
+            catch (Exception e) { c.Response.StatusCode = 500; reply = e.Message; }
+        byte[] bytes = Encoding.UTF8.GetBytes(reply);
+        c.Response.ContentType = "application/json; charset=utf-8";
+        c.Response.OutputStream.Write(bytes, 0, bytes.Length);
+        c.Response.Close();
     }
 
     static Dictionary<string, string> Parse(string s)
@@ -208,12 +214,16 @@ public class AppServer : IDisposable
 
     object Range(Dictionary<string, string> f)
     {
-        var days = InRange(f).GroupBy(Date).OrderBy(g => g.Key).ToList();
+        // Every day of the range, in order, with its events (0 for a day without brushing): the callers
+        // chart a week's values without their dates.
+        DateTime start = DateTime.ParseExact(f["startDate"], "yyyy-MM-dd", CultureInfo.InvariantCulture);
+        var dates = Enumerable.Range(0, (DateTime.ParseExact(f["endDate"], "yyyy-MM-dd", CultureInfo.InvariantCulture) - start).Days + 1).Select(i => start.AddDays(i).ToString("yyyy-MM-dd")).ToList();
+        var days = dates.Select(d => InRange(f).Where(e => Date(e) == d)).ToList();
         Func<IEnumerable<Dictionary<string, string>>, string, double> avg = (g, interval) =>
             g.Where(e => interval == null || Get(e, "t_brush_tooth_event_time_interval") == interval).Select(e => Num(e, "t_point")).DefaultIfEmpty(0).Average();
         return new Dictionary<string, object>
         {
-            { "Date", days.Select(g => g.Key).ToList() },
+            { "Date", dates },
             { "Morning", days.Select(g => avg(g, "1")).ToList() },
             { "Evening", days.Select(g => avg(g, "2")).ToList() },
             { "All", days.Select(g => avg(g, null)).ToList() },

@@ -17,7 +17,7 @@ public class AccountTests : TestHost
         string id = null;
         s.Server.UserInsertInfoEvent += m => id = JsonMapper.ToObject<UserInfoManager.AccountInfo>(m).t_parent_id;
         s.Server.PostToServer_Insert("t_parent_info", "t_user_account|" + Phone + ",t_user_password|" + Pass + ",t_parent_name|Ann");
-        MainScene.Until(() => id != null);
+        TestHost.Until(() => id != null);
         parentId = id;
         return s;
     }
@@ -52,14 +52,14 @@ public class AccountTests : TestHost
             s.Login.InputPhone.text = Phone;
             s.Login.InputPsd.text = "wrong1";
             s.Login.LogIn();
-            MainScene.Until(() => GUI.BoxShown != null);
+            TestHost.Until(() => GUI.BoxShown != null);
             Assert.Equal("Password is wrong", GUI.BoxShown);
             Assert.Equal("", s.Login.InputPsd.text);
             Assert.Equal(0, s.User.userStatus);
 
             s.Login.InputPsd.text = Pass;
             s.Login.LogIn();
-            MainScene.Until(() => s.User.userId != null);
+            TestHost.Until(() => s.User.userId != null);
             Assert.Equal(Pass, Sent(app, "login/login.do").Last()["t_user_password"]);
             Assert.False(s.Panels[0].activeSelf);
             Assert.True(s.Panels[4].activeSelf);
@@ -123,7 +123,7 @@ public class AccountTests : TestHost
             s.First.InputPhone.text = Phone;
             s.First.InputPsd.text = Pass;
             s.Server.PostTo_CheckInfo("loginCheck", "t_user_account|" + Phone + ",t_user_password|" + Pass);
-            MainScene.Until(() => s.User.userId != null);
+            TestHost.Until(() => s.User.userId != null);
             Assert.Equal(new[] { false, false, false, false, true }, s.First.rects.Select(r => r.activeSelf));
             Assert.Equal(1, s.User.userStatus);
             Assert.Equal(Pass, PlayerPrefs.GetString(Phone + "Password"));
@@ -133,7 +133,7 @@ public class AccountTests : TestHost
             s.Change.ChangeToParentalCenter();
             Assert.False(s.Panels[9].activeSelf);
             Assert.True(s.Panels[2].activeSelf);
-            MainScene.Until(() => s.User.userId != null);
+            TestHost.Until(() => s.User.userId != null);
             var again = Sent(app, "login/login.do").Last();
             Assert.Equal(Phone, again["t_user_account"]);
             Assert.Equal(Pass, again["t_user_password"]);
@@ -159,7 +159,7 @@ public class AccountTests : TestHost
             Assert.True(s.Panels[7].activeSelf);
             s.Profile.openService(2);
             Assert.True(GameObject.Find("UI_Utilities").transform.GetChild(2).gameObject.activeSelf);
-            MainScene.Until(() => Sent(app, "login/updateParentName.do").Count == 1);
+            TestHost.Until(() => Sent(app, "login/updateParentName.do").Count == 1);
 
             s.Profile.newNameInput.text = "Cid";
             s.Profile.updateName();
@@ -169,7 +169,7 @@ public class AccountTests : TestHost
             s.Profile.updateFeedBack();
             s.Service.inputfield.text = "help";
             s.Service.Sendmessage();
-            MainScene.Until(() => Sent(app, "feedback/createNewFeedback.do").Count == 2 && Sent(app, "login/findbackPassword.do").Count == 1);
+            TestHost.Until(() => Sent(app, "feedback/createNewFeedback.do").Count == 2 && Sent(app, "login/findbackPassword.do").Count == 1);
             Assert.Equal(new[] { "great", "help" }, Sent(app, "feedback/createNewFeedback.do").Select(f => f["t_feedback_content"]).OrderBy(c => c));
             Assert.All(Sent(app, "feedback/createNewFeedback.do"), f => Assert.Equal(parentId, f["t_feedback_people_id"]));
 
@@ -178,7 +178,7 @@ public class AccountTests : TestHost
             s.Server.LogBackEvent += m => reply = m;
             s.Server.PostTo_CheckInfo("loginCheck", "t_user_account|" + Phone + ",t_user_password|xyz789");
             s.Server.PostTo_SelectInfo("selectMyAccount", "t_user_account|" + Phone);
-            MainScene.Until(() => reply != null && s.User.UserName == "Cid");
+            TestHost.Until(() => reply != null && s.User.UserName == "Cid");
             Assert.Equal("登陆成功！", reply);
             Assert.Equal("Cid", s.User.UserName);
         }
@@ -265,7 +265,7 @@ public class AccountTests : TestHost
             Assert.Equal("Mia", row.GetComponentInChildren<Text>().text);
             Assert.Equal("", name.text);
             Assert.True(s.Panels[4].activeSelf);
-            MainScene.Until(() => row.grusherId != null);
+            TestHost.Until(() => row.grusherId != null);
             var sent = Sent(app, "grusher/insertGrusherInfofortoothy.do").Single();
             Assert.Equal(new[] { parentId, "Mia", "6", "女", "0", "3" }, new[] { sent["t_grusher_parent_id"], sent["t_grusher_name"], sent["t_grusher_birthday"],
                 sent["t_grusher_gender"], sent["t_use_hand_habit"], sent["t_grusher_headindex"] });
@@ -321,7 +321,7 @@ public class AccountTests : TestHost
             Assert.Equal("avatar2", MainScene.At<Image>(rows[0].transform, 3, 2).sprite.name);
             Assert.Equal(new[] { new[] { 7, 30 }, new[] { 19, 0 } }, rows[0].BrushSchedule.Values);
             Assert.Empty(rows[1].BrushSchedule);
-            MainScene.Until(() => Sent(app, "tooth/insertBrushEvent.do").Count > 0);
+            TestHost.Until(() => Sent(app, "tooth/insertBrushEvent.do").Count > 0);
             Assert.Equal("80", Sent(app, "tooth/insertBrushEvent.do").Single()["t_point"]);
             Assert.Equal(0, PlayerPrefs.GetInt("c2EventCount"));
         }
@@ -336,7 +336,7 @@ public class AccountTests : TestHost
             string id = null;
             s.Server.GrusherInsertInfoEvent += m => id = JsonMapper.ToObject<Childs.GrusherReply>(m).t_grusher_id;
             s.Server.PostToServer_Insert("t_grusher_info", "t_grusher_name|Mia,t_grusher_gold|7");
-            MainScene.Until(() => id != null);
+            TestHost.Until(() => id != null);
             var child = Object.Instantiate(s.Main.mainFrameChildPrefabs, s.Root.transform).GetComponent<Childs>();
             child.grusherId = id;
             child.grusherName = "Mia";
@@ -346,7 +346,7 @@ public class AccountTests : TestHost
             s.Panels[12].SetActive(true);
 
             s.Shop.SetValueToShop(child);
-            MainScene.Until(() => !s.Panels[12].activeSelf);
+            TestHost.Until(() => !s.Panels[12].activeSelf);
             Assert.Equal(new[] { "Mia", "6", "7" }, new[] { 2, 4 }.Select(i => MainScene.At<Text>(profile, 10, i).text).Concat(new[] { MainScene.At<Text>(profile, 8, 3).text }));
             Assert.Equal("avatar2", MainScene.At<Image>(profile, 5).sprite.name);
             Assert.False(s.UI.itemsBrush[1].transform.GetChild(6).gameObject.activeSelf);
@@ -360,10 +360,10 @@ public class AccountTests : TestHost
             Assert.True(s.Panels[12].activeSelf);
             Assert.Equal("ToothBrush", s.UI.itembar.transform.parent.GetChild(7).GetChild(0).GetComponent<Text>().text);
             Assert.False(s.UI.PageButton[0].interactable);
-            MainScene.Until(() => Sent(app, "grusher/updategold.do").Count == 1);
+            TestHost.Until(() => Sent(app, "grusher/updategold.do").Count == 1);
 
             s.Shop.SetValueToShop(child);
-            MainScene.Until(() => !s.Panels[12].activeSelf);
+            TestHost.Until(() => !s.Panels[12].activeSelf);
             Assert.Equal("12", MainScene.At<Text>(profile, 8, 3).text);
             Assert.Equal(new[] { false, true, true, false }, s.UI.itemsBrush.Select(b => b.transform.GetChild(6).gameObject.activeSelf));
         }

@@ -50,13 +50,6 @@ public class MainScene
         return At(t, path).GetComponent<T>() ?? At(t, path).gameObject.AddComponent<T>();
     }
 
-    // Runs frames until the condition holds (replies come back from the stand-in on other threads).
-    public static void Until(Func<bool> done)
-    {
-        for (int i = 0; i < 300 && !done(); i++) { Host.Frame(0.05f); Thread.Sleep(5); }
-        Host.Frame(0.05f);
-    }
-
     public static MainScene Build(AppServer app)
     {
         var s = new MainScene();

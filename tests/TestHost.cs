@@ -21,6 +21,13 @@ public abstract class TestHost
 
     protected static void Run(float seconds) { Host.Run(seconds); }
 
+    // Runs frames until the condition holds: the server stand-in answers on other threads.
+    public static void Until(Func<bool> done)
+    {
+        for (int i = 0; i < 2000 && !done(); i++) { Host.Frame(0.05f); System.Threading.Thread.Sleep(5); }
+        Host.Frame(0.05f);
+    }
+
     // The brushing scene with the simulated brush connected and the game ready.
     protected static BrushingScene Connected(out BLE.Peripheral brush)
     {

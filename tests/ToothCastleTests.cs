@@ -42,14 +42,14 @@ public abstract class GameHost : TestHost, IDisposable
 
     protected void Touch(Collider surface, bool enter) { Host.Trigger(Scene.Brush, surface, enter); }
 
-    // The forms posted to path, once at least count have come in.
-    protected List<Dictionary<string, string>> Sent(string path, int count)
+    // The forms posted to path (those that pass where, if given), once at least count have come in.
+    protected List<Dictionary<string, string>> Sent(string path, int count, Func<Dictionary<string, string>, bool> where = null)
     {
         for (int i = 0; ; i++)
         {
             lock (Server.Requests)
             {
-                var forms = Server.Requests.Where(r => r.Path == path).Select(r => r.Form).ToList();
+                var forms = Server.Requests.Where(r => r.Path == path).Select(r => r.Form).Where(where ?? (f => true)).ToList();
                 if (forms.Count >= count || i == 250) return forms;
             }
             Thread.Sleep(20);
@@ -168,8 +168,8 @@ public class ToothCastleTests : GameHost
         Assert.Equal("请刷下牙部分", gl.hint.text);
         Assert.Equal(0.3f, gl.toothObjs[0].color.a, 3);
         Assert.Equal(1f, gl.toothObjs[16].color.a, 3);
-        // 24 monster records, then the upper jaw's 16 outer, 16 inner and 10 biting surfaces.
-        var upper = Sent("tooth/insertBrushData.do", 24 + 42).Select(r => r["t_toooth_id"]).Where(id => char.IsDigit(id[0])).ToList();
+        // The upper jaw's 16 outer, 16 inner and 10 biting surfaces, beside the monsters' records.
+        var upper = Sent("tooth/insertBrushData.do", 42, r => char.IsDigit(r["t_toooth_id"][0])).Select(r => r["t_toooth_id"]).ToList();
         Assert.Equal(42, upper.Count);
         Assert.Contains("16_inside", upper);
         Assert.DoesNotContain("17_outside", upper);

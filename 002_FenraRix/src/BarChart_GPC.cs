@@ -185,9 +185,9 @@ public class BarChart_GPC : MonoBehaviour
         }
 
         //绘制每段线
-        for (int i = 0; i < _lineInfo.Count - 1; i++)
+        for (int i = 0; i < _lineInfo.Count; i++)
         {
-            DrawBar(_lineInfo[i], _lineInfo[i + 1]);
+            DrawBar(_lineInfo[i], _lineInfo[Mathf.Min(i + 1, _lineInfo.Count - 1)]);
         }
         GL.PopMatrix();
     }

@@ -902,13 +902,13 @@ public class BrushRecord : MonoBehaviour
     }
 
     /// <summary>
-    /// Each call starts a new countdown without stopping one that is already running, and all
-    /// running countdowns share TotalTime.
+    /// Each call starts the countdown again from 5 seconds.
     /// </summary>
     private void opents()
     {
         ts.SetActive(true);
         TotalTime = 5;
+        StopAllCoroutines();
         StartCoroutine(StartTime());
     }
 

@@ -30,11 +30,17 @@ public class CalendarController : MonoBehaviour
         Debug.Log("data of teeth！");
         
         BackServer.GetInstance().OnSelectEventAll += DaysBrushed;
+        BackServer.GetInstance().OnSelectEventAM += ShowAM;
+        BackServer.GetInstance().OnSelectEventPM += ShowPM;
+        BackServer.GetInstance().OnSelectEventPoint += ShowPoint;
         
     }
     private void OnDisable()
     {
         BackServer.GetInstance().OnSelectEventAll -= DaysBrushed;
+        BackServer.GetInstance().OnSelectEventAM -= ShowAM;
+        BackServer.GetInstance().OnSelectEventPM -= ShowPM;
+        BackServer.GetInstance().OnSelectEventPoint -= ShowPoint;
     }
     void Start()
     {
@@ -66,7 +72,7 @@ public class CalendarController : MonoBehaviour
         int date = 0;//“号”，0表示没数据
         for (int i = 0; i < _totalDateNum; i++)
         {
-            Text label = _dateItems[i].GetComponentInChildren<Text>();//主要用来显示号
+            Text label = _dateItems[i].GetComponentInChildren<Text>(true);//主要用来显示号
             _dateItems[i].SetActive(false);
             if (i >= index)//保证开始位置的正确性
             {
@@ -171,11 +177,34 @@ public class CalendarController : MonoBehaviour
         BackServer.GetInstance().PostTo_SelectInfo("selectGrusherTimeAM", info);
         BackServer.GetInstance().PostTo_SelectInfo("selectGrusherTimePM", info);
         BackServer.GetInstance().PostTo_SelectInfo("selectMaxPoint", info);
+        BackServer.GetInstance().PostTo_SelectInfo("selectBrushTimeAM", info);
+        BackServer.GetInstance().PostTo_SelectInfo("selectBrushTimePM", info);
         Am_text.text = "Time";
         Pm_text.text = "Time";
+        _best = string.Empty;
         Debug.Log("到达此处 表示成功！");
         selectedday = timeback;
         Debug.Log("Choze day is " + selectedday);
+    }
+
+    /// <summary>
+    /// The clicked day's replies: the morning and evening times, each followed by the day's best
+    /// score, whichever reply comes first.
+    /// </summary>
+    private string _best = string.Empty;
+    private void ShowAM(string time, string id)
+    {
+        Am_text.text = time + _best;
+    }
+    private void ShowPM(string time, string id)
+    {
+        Pm_text.text = time + _best;
+    }
+    private void ShowPoint(string point)
+    {
+        _best = "  " + point;
+        Am_text.text += _best;
+        Pm_text.text += _best;
     }
 
     /// <summary>

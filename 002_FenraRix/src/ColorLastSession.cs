@@ -69,6 +69,7 @@ public class ColorLastSession : MonoBehaviour {
 				Debug.Log("current"+ currentTime+"week"+weekNo + idTime);
 				string idYearWeek = "yearNo|" + currentTime.Year.ToString() + ",weekNo|" + weekNo + ",t_grusher_id|" + id;
 				BackServer.GetInstance().PostTo_SelectInfo("selectWeekPoints", idYearWeek);
+				BackServer.GetInstance().PostTo_SelectInfo("selectLastBrushSession", idTime);
 		}
 		private void Update() {
 		}

@@ -295,6 +295,7 @@ namespace UnityEngine
 
         public T GetComponent<T>() { return components.OfType<T>().FirstOrDefault(); }
         public T GetComponentInChildren<T>() { return transform.GetComponentInChildren<T>(); }
+        public T GetComponentInChildren<T>(bool includeInactive) { return transform.GetComponentInChildren<T>(includeInactive); }
         public T[] GetComponentsInChildren<T>() { return transform.GetComponentsInChildren<T>(); }
 
         public void SetActive(bool value)
@@ -425,6 +426,7 @@ namespace UnityEngine
             }));
         }
         public void CancelInvoke(string methodName) { invokes.RemoveAll(i => i.Key == methodName); }
+        public void StopAllCoroutines() { routines.Clear(); }
 
         internal void Tick()
         {
