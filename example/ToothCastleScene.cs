@@ -6,6 +6,7 @@ using System.Collections.Generic;
 using FenraRix;
 using UnityEngine;
 using UnityEngine.UI;
+using static BrushingScene;
 
 public class ToothCastleScene
 {
@@ -28,8 +29,6 @@ public class ToothCastleScene
     public TeethBaseScript Teeth;
     public Text FinalScore, WinningScore;
 
-    static T Add<T>(string name, Transform parent) where T : Component { return BrushingScene.Add<T>(name, parent); }
-    static GameObject Add(string name, Transform parent) { return BrushingScene.Add(name, parent); }
 
     // A Visibility that shows or hides its own object, hidden at the start unless visible.
     static Visibility Shown(string name, Transform parent, bool visible)

@@ -5,6 +5,7 @@ using FenraRix;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
+using static BrushingScene;
 
 // The last session: DataCenterScript saves the factors a game reports, the last-session screen
 // (TMPreadTheLastSession, ChangeColorOnTeethScript) and Rotate read that file back.
@@ -13,7 +14,6 @@ public class LastSessionTests : TestHost
     static readonly Color Red = new Color32(255, 0, 0, 255), Yellow = new Color32(0xFA, 0xFE, 0x04, 255),
         Green = new Color32(0, 0xB0, 0x50, 255), Base = new Color32(0xCC, 0xBF, 0x96, 255);
 
-    static T Add<T>(string name, Transform parent) where T : Component { return BrushingScene.Add<T>(name, parent); }
 
     // The game's data centre, fed with MonsterObject_Touch's 24 surfaces, saves when the last
     // monster is gone.

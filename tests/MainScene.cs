@@ -5,6 +5,7 @@ using System.Collections.Generic;
 using System.Threading;
 using UnityEngine;
 using UnityEngine.UI;
+using static BrushingScene;
 
 public class MainScene
 {
@@ -31,8 +32,6 @@ public class MainScene
     public InputCheck_panel09 Check;
     public ShopItem Shop;
 
-    static GameObject Add(string name, Transform parent) { return BrushingScene.Add(name, parent); }
-    static T Add<T>(string name, Transform parent) where T : Component { return BrushingScene.Add<T>(name, parent); }
 
     // The node at the child indices below t, adding plain children on the way as the path needs.
     public static Transform At(Transform t, params int[] path)

@@ -8,6 +8,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
 using BLE = BluetoothLEHardwareInterface;
+using static BrushingScene;
 
 // The other games (MonsterObject_Touch, MonsterObjectWithoutMonsterScript, SpaceShipObject) on the
 // brushing scene, the coin, the UI pieces and the winning screens.
@@ -15,7 +16,6 @@ public class OtherGamesTests : TestHost
 {
     public static readonly string[] TouchOrder = { "Eo", "Co", "Ao", "Ab", "Bi", "Di", "Fi", "Go", "Io", "Ib", "Ji", "Hi", "Ni", "Li", "Kb", "Ko", "Mo", "Oo", "Qo", "So", "Tb", "Ti", "Qi", "Oi" };
 
-    public static T Add<T>(string name, Transform parent) where T : Component { return BrushingScene.Add<T>(name, parent); }
 
     public static Visibility Shown(string name, Transform parent, bool visible)
     {

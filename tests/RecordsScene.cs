@@ -6,6 +6,7 @@ using System.Linq;
 using System.Threading;
 using UnityEngine;
 using UnityEngine.UI;
+using static BrushingScene;
 
 public class RecordsScene
 {
@@ -15,8 +16,6 @@ public class RecordsScene
     public BackServer Server;
     public UIManager UI;
 
-    static GameObject Add(string name, Transform parent) { return BrushingScene.Add(name, parent); }
-    static T Add<T>(string name, Transform parent) where T : Component { return BrushingScene.Add<T>(name, parent); }
 
     public static RecordsScene Build(AppServer app)
     {
