@@ -17,6 +17,10 @@ public static class BluetoothLEHardwareInterface
 		public bool Connected { get; internal set; }
 		internal Action<string> OnDisconnect;
 		internal Dictionary<string, Action<string, string, byte[]>> Subs = new Dictionary<string, Action<string, string, byte[]>>();
+		// The simulated Grush: the packets of its stored sessions, sent on the replay command, and a
+		// status it answers the firmware update with instead of the awaited one (0: none).
+		public List<byte[]> Stored = new List<byte[]>();
+		public byte OtaFailure;
 
 		public Peripheral(string name, string address) { Name = name; Address = address; }
 		public Peripheral AddService(string service, params string[] characteristics) { Services[service] = new List<string>(characteristics); return this; }
@@ -120,12 +124,30 @@ public static class BluetoothLEHardwareInterface
 
 	// ---- the simulated Grush brush ----
 
+	public const string OtaMemDev = "8082CAA8-41A6-4021-91C6-56F9B954CC34", OtaPatchLen = "9D84B9A3-000C-49D8-9183-855B673FDA31", OtaPatchData = "457871E8-D516-4CA1-9116-57D0B17B9CB2";
+
+	// A command whose byte 6 is 0x80 (replay) makes it send its Stored packets on the upload
+	// characteristic. A frame after the write it answers the firmware update's memory type with "image
+	// started" (0x10), and each whole block of patch data and the end command (FE in byte 3) with
+	// "completed" (0x02); the reboot command (FD) gets no answer.
 	public static Peripheral SimulatedGrush(string address = "C0:FF:EE:00:00:01", string name = "Grush-Sim")
 	{
-		return new Peripheral(name, address)
+		Peripheral p = new Peripheral(name, address)
 			.AddService(GrushService, GrushAccel, GrushQuat, GrushCommands, GrushUpload)
-			.AddService(OtaService, "8082CAA8-41A6-4021-91C6-56F9B954CC34", "724249F0-5EC3-4B5F-8804-42345AF08651", // memory device, GPIO map
-				"9D84B9A3-000C-49D8-9183-855B673FDA31", "457871E8-D516-4CA1-9116-57D0B17B9CB2", OtaServStatus); // patch length, patch data
+			.AddService(OtaService, OtaMemDev, "724249F0-5EC3-4B5F-8804-42345AF08651", // memory device, GPIO map
+				OtaPatchLen, OtaPatchData, OtaServStatus); // patch length, patch data
+		int block = 0, received = 0;
+		p.OnWrite = w =>
+		{
+			byte status = 0;
+			if (Same(w.Characteristic, GrushCommands) && w.Data.Length > 6 && w.Data[6] == 0x80)
+				foreach (byte[] packet in p.Stored) Notify(p.Address, GrushUpload, packet);
+			else if (Same(w.Characteristic, OtaMemDev)) status = (byte)(w.Data[3] == 0xFE ? 0x02 : w.Data[3] == 0xFD ? 0 : 0x10);
+			else if (Same(w.Characteristic, OtaPatchLen)) { block = w.Data[0] | w.Data[1] << 8; received = 0; }
+			else if (Same(w.Characteristic, OtaPatchData) && (received += w.Data.Length) == block) { status = 0x02; received = 0; }
+			if (status != 0) Post(() => Notify(p.Address, OtaServStatus, new[] { p.OtaFailure != 0 ? p.OtaFailure : status }));
+		};
+		return p;
 	}
 
 	// 16 bytes: x, y, z, w as big-endian signed 32-bit fixed point with 30 fraction bits.

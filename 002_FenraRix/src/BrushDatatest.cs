@@ -279,8 +279,8 @@ public class BrushDatatest : MonoBehaviour
             #endregion
             // All three uploads read the session start and end times from packet 0.
             updateEvent(list[0]);
-            upperUpdaload(list[0], upperinsideData, upperinout, upperup);
-            lowerUpload(list[0], upperinsideData, upperinout, upperup);
+            upperUpdaload(list[0], upperinsideData, upperup, upperinout);
+            lowerUpload(list[0], upperinsideData, upperup, upperinout);
             
         }
         else

@@ -32,8 +32,10 @@ namespace UnityEngine
     public class TextAsset : Object
     {
         public string text { get; private set; }
+        public byte[] bytes { get; private set; }
         public TextAsset() : this("") { }
-        public TextAsset(string text) { this.text = text; }
+        public TextAsset(string text) { this.text = text; bytes = System.Text.Encoding.UTF8.GetBytes(text); }
+        public TextAsset(byte[] bytes) : this(System.Text.Encoding.UTF8.GetString(bytes)) { this.bytes = bytes; }
         public override string ToString() { return text; }
     }
 

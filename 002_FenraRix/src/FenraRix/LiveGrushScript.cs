@@ -312,6 +312,11 @@ public class LiveGrushScript : MonoBehaviour
     System.Action<byte[]> _uploadDataAction2 = null;
     private GrushOTAScript _grushOTA;
     private System.Action _shutdownAction;
+
+    public void UpdateFirmware(System.Action<float> progress, System.Func<bool> askReboot, System.Action<string> done)
+    {
+        _grushOTA.StartProcess(TestFWFile.bytes, progress, askReboot, done);
+    }
     #endregion
 
     /// <summary>
