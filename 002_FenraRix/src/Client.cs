@@ -20,9 +20,9 @@ public class Client : MonoBehaviour
     }
 
     //服务器IP地址
-    private string ipAdress = "203.0.113.14";
+    public string ipAdress = "203.0.113.14";
     //端口号
-    private int port = 18877;
+    public int port = 18877;
     public enum pkMessage
     {
         None,
@@ -104,8 +104,8 @@ public class Client : MonoBehaviour
     }
 
     /// <summary>
-    /// This list is written by the receive thread and read and changed by the queue thread without
-    /// a lock.
+    /// This list is written by the receive thread and read and changed by the queue thread, both
+    /// under a lock on it.
     /// </summary>
     [HideInInspector]
     public List<string> messageQueue = new List<string>();
@@ -115,8 +115,7 @@ public class Client : MonoBehaviour
     {
         // This requires the request panel's second child to hold a Text component.
         requestInfo = requestPanel.transform.GetChild(1).GetComponent<Text>();
-        // Both threads are only created here. The receive thread is started after a successful
-        // connect.
+        // Both threads are only created here. They are started after a successful connect.
         tMessageQueue = new Thread(MessageQueueHandle);
         tReceive = new Thread(ReceiveMessage);
     }
@@ -138,6 +137,7 @@ public class Client : MonoBehaviour
             // At most one message is handled per pass. Each branch removes its item and breaks at
             // once, because removing from a List while a foreach is walking it would throw on the
             // next step.
+            lock (messageQueue)
             foreach (var item in messageQueue)
             {
                 if (item.Contains("AcceptAdd"))
@@ -384,8 +384,8 @@ public class Client : MonoBehaviour
             {
                 infoPanel.SetActive(true);
                 infoPanel.transform.GetChild(0).GetComponent<Text>().text = message;
-                // Both returns below leave updateMsgBackInfo set, so this block runs again on the
-                // next frame. The empty-string test runs first, so a null backinfoFriend is
+                // This return leaves updateMsgBackInfo set, so this block runs again on the next
+                // frame. The empty-string test runs first, so a null backinfoFriend is
                 // compared with string.Empty before the null test.
                 if (backinfoFriend == string.Empty || backinfoFriend == null)
                     return;
@@ -414,7 +414,10 @@ public class Client : MonoBehaviour
                             }
                         }
                         if (found)
+                        {
+                            updateMsgBackInfo = false;
                             return;
+                        }
                     }
                 }
                 if (info == string.Empty || info == null)
@@ -528,6 +531,7 @@ public class Client : MonoBehaviour
             clientSocket.Connect(point);
             //开启接收永线程
             tReceive.Start();
+            tMessageQueue.Start();
             //提交自己的id
             CommitMyAccount();
             // The first heartbeat is sent after 20 seconds, then one every 300 seconds.
@@ -759,14 +763,23 @@ public class Client : MonoBehaviour
             // Receive returns however many bytes arrived, up to 1024, so one read can hold part of
             // a message or several messages. The server ends each message with "=", but this code
             // does not split on it.
-            int length = clientSocket.Receive(data);
+            int length;
+            try
+            {
+                length = clientSocket.Receive(data);
+            }
+            catch (Exception)
+            {
+                // Closing the socket in OnDestroy ends a Receive in progress with an exception.
+                break;
+            }
             string recTemp = System.Text.Encoding.UTF8.GetString(data, 0, length);
             // During a game, raw messages are queued for MessageQueueHandle rather than acted on,
             // so the game screen is not interrupted. The queue is only drained once the state is
             // no longer Gaming.
             if (UserInfoManager.GetInstance().gameState is GameState.Gaming)
             {
-                messageQueue.Add(recTemp);
+                lock (messageQueue) messageQueue.Add(recTemp);
                 continue;
             }
             //更新添加好友的ui
