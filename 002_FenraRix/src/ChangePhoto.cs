@@ -3,7 +3,7 @@ using UnityEngine;
 
 public class ChangePhoto : MonoBehaviour
 {
-    Text nameField;
+    public Text nameField;
     Image Avatars;
     static OnClick _onclick;
     void Start()//the user's head index determines which image is shown.

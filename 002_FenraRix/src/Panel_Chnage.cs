@@ -82,7 +82,7 @@ public class Panel_Chnage : MonoBehaviour
     }
 
 
-    public void Update()
+    public void Start()
     {
         
         if(counter>=1)

@@ -7,6 +7,7 @@ public class ResetBrushheadday : MonoBehaviour
     void Start()
     {
 
+        if (PlayerPrefs.GetString("CountDownTime", string.Empty) == string.Empty) { Resetday(); }
         string BasicCountDownTime = PlayerPrefs.GetString("CountDownTime", string.Empty);
         int LeadTime = TimeTool.GetLeadTime(System.Convert.ToDateTime(BasicCountDownTime), TimeTool.GetNowTime());
         Wday.text = LeadTime.ToString();

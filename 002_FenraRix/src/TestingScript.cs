@@ -14,7 +14,7 @@ public class TestingScript : MonoBehaviour
         if (Input.GetKeyDown("space"))
         {
             Debug.Log("Testing:");
-            eventController.MakeWindowVisible("GrusherSelection");
+            eventController.MakeWindowVisible("PlayerSelectionWindow");
 
         }
     }

@@ -17,7 +17,7 @@ public class UELAreadScript : MonoBehaviour
         
     }
 
-    void confirmAction() {
+    public void confirmAction() {
         // Closing the window needs the toggle to be on; otherwise a warning is shown and the
         // window stays open.
         if (statementToggle.isOn) {

@@ -23,30 +23,6 @@ namespace Ricimi
             m_animator = avatarGroup.GetComponent<Animator>();
 		}
 
-		void Update () {
-			m_currentAvatarIndex--;
-			if (m_currentAvatarIndex < 0)
-				m_currentAvatarIndex = 0;
-
-			SetAvatarText (m_currentAvatarIndex + 1);
-
-			switch (m_currentAvatarIndex)
-			{
-			case 0:
-                // Play runs only when layer 0 isn't already in that state, so a panel already
-                // showing isn't retriggered.
-                if (!m_animator.GetCurrentAnimatorStateInfo(0).IsName("Animation4"))
-                    m_animator.Play("Animation4");
-                DisablePrevAvatarButton ();
-				break;
-			case 1:
-                if (!m_animator.GetCurrentAnimatorStateInfo(0).IsName("Animation3"))
-                    m_animator.Play("Animation3");
-                EnablePrevAvatarButton ();
-				EnableNextAvatarButton ();
-				break;
-			}
-		}
 		public void ShowPreviousAvatar()
 		{
 			m_currentAvatarIndex--;
