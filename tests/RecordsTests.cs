@@ -51,6 +51,37 @@ public class RecordsTests : TestHost, IDisposable
     }
 
     [Fact]
+    public void TheParentalCenterClearsTheCalendarAndBackToDateReturnsToAnEmptyDay()
+    {
+        BrushedToday();
+        var change = BrushingScene.Add<Ricimi.ChangeScene>("ChangeScene", s.Root.transform);
+        change.rects = Enumerable.Range(0, 18).Select(i => BrushingScene.Add("slot" + i, s.Root.transform)).ToArray();
+        // The calendar is child 3 of slot 15, the tracking view's AM and PM times children 6 and 7 of slot 16.
+        for (int i = 0; i < 9; i++) BrushingScene.Add("part", change.rects[i < 3 ? 15 : 16].transform);
+        var calendar = s.Calendar(change.rects[16].transform);
+        calendar.transform.parent = change.rects[15].transform;
+        change.calenderscene = change.rects[15];
+        var rotate = BrushingScene.Add("Rotate", null);
+        rotate.SetActive(false);
+        (change._rotate = rotate.AddComponent<Rotate>())._datahas = true;
+        TestHost.Until(() => Clickable(calendar._dateItems).Any());
+
+        change.OpenParentalCenter();
+        Assert.Empty(Clickable(calendar._dateItems));
+        Assert.All(calendar._dateItems, c => Assert.Equal(Color.white, c.GetComponent<Image>().color));
+        Assert.Equal(new[] { false, false, true }, new[] { 15, 0, 2 }.Select(i => change.rects[i].activeSelf));
+
+        calendar.OnDateItemClick(DateTime.Today.Day.ToString());
+        TestHost.Until(() => calendar.Am_text.text.EndsWith("285"));
+        change.OpenTracking();
+        change.backToDate();
+        Assert.Equal("", calendar.selectedday);
+        Assert.False(change._rotate._datahas);
+        Assert.Equal(new[] { "Time", "Time" }, new[] { calendar.Am_text.text, calendar.Pm_text.text });
+        Assert.Equal(new[] { false, false, true, true, true }, new[] { 16, 17, 15, 0, 2 }.Select(i => change.rects[i].activeSelf));
+    }
+
+    [Fact]
     public void CalendarColoursTheBrushedDaysOfTheMonthAndShowsAClickedDaysTimesAndBestScore()
     {
         BrushedToday();

@@ -69,6 +69,16 @@ public class ScenesTests : TestHost
     }
 
     [Fact]
+    public void ScrollToTopMovesTheParentalCentersListToItsMiddle()
+    {
+        GameObject[] panels;
+        var change = Main(out panels);
+        var list = Add<ScrollRect>("List", Add("ParentalCenterScene", null).transform);
+        change.ScrollToTop();
+        Assert.Equal(0.5f, list.verticalNormalizedPosition);
+    }
+
+    [Fact]
     public void WithoutTheBrushTheGameAsksToConnectFirstUnlessAGameWasPlayed()
     {
         GameObject[] panels;
