@@ -12,7 +12,7 @@ public class ScenesTests : TestHost
 
     // The main scene's panel switcher over its 30 slots, with the account, the child and the UI kept
     // as the scene keeps them; the profile's level text sits at 24/1/0 of slot 12.
-    static Ricimi.ChangeScene Main(out GameObject[] panels)
+    static Ricimi.ChangeScene MainPanels(out GameObject[] panels)
     {
         var root = new GameObject("main");
         root.SetActive(false);
@@ -44,7 +44,7 @@ public class ScenesTests : TestHost
     public void ThePanelsOpenAndCloseTheProfileKeepsItsLevelAndAConnectedBrushEntersTheGameThroughLoading()
     {
         GameObject[] panels;
-        var change = Main(out panels);
+        var change = MainPanels(out panels);
         change.ChangeToProfile();
         Assert.True(panels[0].activeSelf && panels[12].activeSelf);
         change.CloseProfile();
@@ -72,7 +72,7 @@ public class ScenesTests : TestHost
     public void ScrollToTopMovesTheParentalCentersListToItsMiddle()
     {
         GameObject[] panels;
-        var change = Main(out panels);
+        var change = MainPanels(out panels);
         var list = Add<ScrollRect>("List", Add("ParentalCenterScene", null).transform);
         change.ScrollToTop();
         Assert.Equal(0.5f, list.verticalNormalizedPosition);
@@ -82,7 +82,7 @@ public class ScenesTests : TestHost
     public void WithoutTheBrushTheGameAsksToConnectFirstUnlessAGameWasPlayed()
     {
         GameObject[] panels;
-        var change = Main(out panels);
+        var change = MainPanels(out panels);
         Game.mBlueToothOpened = false;
         string before = Active;
         change.EnterDafeiji();
@@ -102,14 +102,14 @@ public class ScenesTests : TestHost
     public void TheStartButtonsLoadTheirScenesAndEndGameQuits()
     {
         GameObject[] panels;
-        Main(out panels).StartGame2();
+        MainPanels(out panels).StartGame2();
         Host.Frame(0.05f);
         Assert.Equal("Doodle", Active);
-        Main(out panels).StartMain();
+        MainPanels(out panels).StartMain();
         Host.Frame(0.05f);
         Assert.Equal("main", Active);
         Application.QuitCalled = false;
-        Main(out panels).EndGame();
+        MainPanels(out panels).EndGame();
         Assert.True(Application.QuitCalled);
     }
 
