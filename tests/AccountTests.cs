@@ -385,4 +385,82 @@ public class AccountTests : TestHost
         sync.Gold = -2;
         Assert.Equal(0, sync.Gold);
     }
+
+    [Fact]
+    public void AChangedPasswordIsKeptOnTheDeviceForTheParentalCentresLogin()
+    {
+        using (var app = AppServer.Start())
+        {
+            string parentId;
+            var s = LoggedIn(app, out parentId);
+            s.Profile.newPassWordInput.text = "fresh77";
+            s.Profile.updatePassWord();
+            TestHost.Until(() => Sent(app, "login/findbackPassword.do").Count == 1);
+            s.User.userId = null;
+            s.Change.ChangeToParentalCenter();
+            TestHost.Until(() => s.User.userId != null || GUI.BoxShown != null);
+            Assert.Equal("fresh77", Sent(app, "login/login.do").Single()["t_user_password"]);
+            Assert.Equal(parentId, s.User.userId);
+        }
+    }
+
+    [Fact]
+    public void EachRegisteredChildKeepsItsOwnData()
+    {
+        using (var app = AppServer.Start())
+        {
+            var s = MainScene.Build(app);
+            Host.Frame(0.05f);
+            var c = s.RegChild;
+            c.right.isOn = true;
+            c.grusherName.text = "Lena";
+            c.ReadFields();
+            c.grusherName.text = "Tomek";
+            c.ReadFields();
+            c.right.isOn = false;
+            c.grusherName.text = "Rejected";
+            c.ReadFields();
+            Assert.Equal(new[] { "Lena", "Tomek" }, s.Data.theGrusherDatas.Select(d => d.grusherName));
+        }
+    }
+
+    [Fact]
+    public void ClosingTheShopClearsItemZerosMarks()
+    {
+        using (var app = AppServer.Start())
+        {
+            var s = MainScene.Build(app);
+            s.UI.itemsBrush[0].transform.GetChild(6).gameObject.SetActive(true);
+            s.UI.itemsHero[0].transform.GetChild(6).gameObject.SetActive(true);
+            s.Shop.ClosePanel();
+            Assert.False(s.UI.itemsBrush[0].transform.GetChild(6).gameObject.activeSelf);
+            Assert.False(s.UI.itemsHero[0].transform.GetChild(6).gameObject.activeSelf);
+        }
+    }
+
+    [Fact]
+    public void AStoredChildsAvatarIsRestoredWithItsOtherFields()
+    {
+        using (var app = AppServer.Start())
+        {
+            var s = MainScene.Build(app);
+            PlayerPrefs.SetString("LastAccount", Phone);
+            PlayerPrefs.SetString(Phone + "Childs", "c1");
+            PlayerPrefs.SetInt("c1ChildHeadIndex", 4);
+            s.Main.ReadLoacalChildsInfo();
+            Assert.Equal(4, s.ChildRows().Single().grusherHeadIndex);
+        }
+    }
+
+    [Fact]
+    public void AParentWithNoChildrenGetsNoChildRow()
+    {
+        using (var app = AppServer.Start())
+        {
+            var s = MainScene.Build(app);
+            PlayerPrefs.SetString("LastAccount", Phone);
+            s.Main.ReadLoacalChildsInfo();
+            Assert.Empty(s.ChildRows());
+        }
+    }
 }

@@ -88,7 +88,7 @@ public class MainFrame : MonoBehaviour
         }
         var childIDs = PlayerPrefs.GetString(mainParentID + "Childs", string.Empty);
         Debug.Log("who the hell is that: " + childIDs);
-        string[] ids = childIDs.Split(new char[] { '|' });
+        string[] ids = childIDs.Split(new char[] { '|' }, StringSplitOptions.RemoveEmptyEntries);
         foreach (var id in ids)
         {
             string cid = id;
@@ -180,6 +180,7 @@ public class MainFrame : MonoBehaviour
         childDetail.grusherName = PlayerPrefs.GetString(childId + "Name", string.Empty);
         childDetail.grusherage = PlayerPrefs.GetInt(childId + "Age", 0);
         childDetail.grusherSex = PlayerPrefs.GetString(childId + "Sex", "男");
+        childDetail.grusherHeadIndex = PlayerPrefs.GetInt(childId + "ChildHeadIndex", 0);
         childDetail.habitId = PlayerPrefs.GetString(childId + "HabitID", string.Empty);
         childDetail.parentId = PlayerPrefs.GetString(childId + "ParentID", string.Empty);
         childDetail.flowerCount = PlayerPrefs.GetInt(childId + "FlowerCount", 0);

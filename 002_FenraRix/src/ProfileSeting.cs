@@ -46,6 +46,7 @@ public class ProfileSeting : MonoBehaviour {
 		string newPassWord = newPassWordInput.text;
 		string setValueAr = "t_user_account|"+UserInfoManager.GetInstance().userAccount+",t_user_password|"+newPassWord;
 		BackServer.GetInstance().PostToServer_Update ("updatePassword",setValueAr);
+		PlayerPrefs.SetString(UserInfoManager.GetInstance().userAccount+"Password", newPassWord);
 	}
 
 	///意見回饋

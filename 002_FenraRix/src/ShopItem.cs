@@ -116,12 +116,12 @@ public class ShopItem : MonoBehaviour
     public void ClosePanel()//点击关闭按钮时触发
     {
         //clear brush
-        for (int i=1;i< UIManager.GetInstance().itemsBrush.Length;i++)
+        for (int i=0;i< UIManager.GetInstance().itemsBrush.Length;i++)
         {  //make it off
                 UIManager.GetInstance().itemsBrush[i].transform.GetChild(6).gameObject.SetActive(false);
         }
         //clear avatar
-        for (int k=1;k< UIManager.GetInstance().itemsHero.Length;k++)
+        for (int k=0;k< UIManager.GetInstance().itemsHero.Length;k++)
         {//make it off
                 UIManager.GetInstance().itemsHero[k].transform.GetChild(6).gameObject.SetActive(false);
         }
