@@ -153,6 +153,28 @@ public class LinkTests : TestHost
     }
 
     [Fact]
+    public void PacketsComingBackReconnectTheIndicatorAndCloseNotReceiving()
+    {
+        BLE.Peripheral brush;
+        var scene = Connected(out brush);
+        // Lost while the brush waits for its button.
+        BLE.Notify(brush.Address, BLE.GrushAccel, BLE.AccelPacket(0, 0, 1, false));
+        Run(2.1f);
+        Assert.Equal("Not receiving the brush", Message(scene));
+        BLE.Notify(brush.Address, BLE.GrushAccel, BLE.AccelPacket(0, 0, 1, false));
+        Run(0.1f);
+        Assert.Equal(States.Connected, scene.Indicator.State);
+        Assert.Equal("", Message(scene));
+        // Lost after the button was pushed.
+        Turn(brush, Quaternion.identity);
+        Run(2.1f);
+        Assert.Equal(States.LostCommunications, scene.Indicator.State);
+        Turn(brush, Quaternion.identity);
+        Assert.Equal(States.Connected, scene.Indicator.State);
+        Assert.Equal("", Message(scene));
+    }
+
+    [Fact]
     public void ADisconnectFromTheDeviceResetsAndScansAgain()
     {
         BLE.Peripheral brush;
@@ -222,6 +244,31 @@ public class LinkTests : TestHost
         BLE.Notify(brush.Address, BLE.GrushCommands, BLE.BatteryPacket(3));
         Run(0.1f);
         Assert.Equal("75%", scene.Battery.text);
+    }
+
+    [Fact]
+    public void AfterShutdownTheReconnectSubscribesTheBatteryAgain()
+    {
+        BLE.Peripheral brush;
+        var scene = Connected(out brush);
+        scene.Api.Shutdown(null);
+        Run(0.5f);
+        Until(() => scene.Status.text == " connected true");
+        BLE.Notify(brush.Address, BLE.GrushCommands, BLE.BatteryPacket(2));
+        Run(0.1f);
+        Assert.Equal("50%", scene.Battery.text);
+    }
+
+    [Fact]
+    public void TheButtonImageShowsWhileTheBrushWaitsForItsButton()
+    {
+        BLE.Peripheral brush;
+        var scene = Connected(out brush);
+        var push = scene.LiveGrush.GrushButtonPush;
+        Assert.True(push.ImageGrushButton.activeSelf);
+        Turn(brush, Quaternion.identity);
+        Assert.False(push.ImageGrushButton.activeSelf);
+        Assert.Equal(1, push.AudioBegin.playCount);
     }
 
     [Theory]

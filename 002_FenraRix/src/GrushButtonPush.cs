@@ -10,10 +10,12 @@ public class GrushButtonPush : MonoBehaviour {
 	void Start() 
 	{
 		ImageGrushButton.SetActive(false);
-		// Registers an empty handler, so button-wait changes are received but nothing is shown or
-		// played.
+		// The image shows while the brush waits for its button; AudioBegin plays when the wait begins.
 		GrushAPIScript.Instance.SetWaitingForButtonCallback((bool waiting) =>
 			{
+				if (waiting && !ImageGrushButton.activeSelf)
+					AudioBegin.Play();
+				ImageGrushButton.SetActive(waiting);
 			});
 	}
 }

@@ -243,6 +243,7 @@ public class LiveGrushScript : MonoBehaviour
         _subscribedToUpload = 0;
         _subscribedToGrushOTA = 0;
         _canSubscribeUpload = false;
+        BrushEvenbool = _charCommandsbool = false;
         _connectedDeviceID = string.Empty;
         _connectedDeviceName = string.Empty;
         BluetoothLEHardwareInterface.Log("connected false in reset");
@@ -534,6 +535,11 @@ public class LiveGrushScript : MonoBehaviour
                             {
 
                                 _lastMessageTime = Time.time;
+                                if (BluetoothIndicator.State == BluetoothIndicatorScript.States.LostCommunications)
+                                {
+                                    BluetoothIndicator.State = BluetoothIndicatorScript.States.Connected;
+                                    bluetoothMessage.closeWindow();
+                                }
 
                                 if (GameIsReady)
                                 {
