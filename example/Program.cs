@@ -85,8 +85,10 @@ public static class Program
             while (game.Monster.currentSurface == at && Time.time < 600) Run(Frame);
             Host.Trigger(scene.Brush, surface, false);
         }
-        Print("-- the game runs on until it ends (the brush's button, still pushed, starts the clock again)");
-        while (SceneManager.GetActiveScene().name != "newMain" && Time.time < 600) Run(Frame);
+        Print("-- the winning screen's leave button is tapped");
+        Run(5);
+        game.Leave.SureClick();
+        Run(Frame);
         // The last replies come in on the server's thread.
         System.Threading.Thread.Sleep(500);
         ShowSent();

@@ -25,6 +25,7 @@ public class ToothCastleScene
     public LifeBarMonsterScript LifeBar;
     public GobrushButton Go;
     public GameLogic Logic;
+    public Gamebutton Leave;
     public ColorLastSession LastSession;
     public TeethBaseScript Teeth;
     public Text FinalScore, WinningScore;
@@ -163,6 +164,7 @@ public class ToothCastleScene
             w = part;
         }
         g.WinningScore = w.gameObject.AddComponent<Text>();
+        g.Leave = Add<Gamebutton>("Leave", mo.WinningScene.transform);
         mo.WinningScene.SetActive(false);
         mo.degreecam = Add<Camera>("DegreeCamera", root);
         mo.Horizontal = Add("Horizontal", ui);

@@ -146,11 +146,9 @@ public class OtherGamesTests : TestHost
         Assert.All(expected, e => Assert.Equal(e.Value, saved.Element(e.Key).Value));
     }
 
-    [Fact]
-    public void WithoutMonsterScriptSpawnsAMonsterOnEachSurfaceAndKillsItAfterBrushing()
+    // The game that spawns a monster on each surface, wired as the scene file would wire it.
+    static void Spawner(BrushingScene scene)
     {
-        BLE.Peripheral brush;
-        var scene = Connected(out brush);
         AddSounds(scene.Sound);
         var root = new GameObject("Game");
         root.SetActive(false);
@@ -171,6 +169,14 @@ public class OtherGamesTests : TestHost
         game.monsterPrefab = prefab;
         root.SetActive(true);
         Run(0.1f);
+    }
+
+    [Fact]
+    public void WithoutMonsterScriptSpawnsAMonsterOnEachSurfaceAndKillsItAfterBrushing()
+    {
+        BLE.Peripheral brush;
+        var scene = Connected(out brush);
+        Spawner(scene);
 
         var co = scene.Surface("C", ToothSurfaceScript.Position.Outside);
         var first = UnityEngine.Object.FindObjectOfType<MonsterScript>();
@@ -189,6 +195,46 @@ public class OtherGamesTests : TestHost
         var second = UnityEngine.Object.FindObjectOfType<MonsterScript>();
         Assert.True(second.transform.position == scene.Surface("B", ToothSurfaceScript.Position.Outside).transform.position);
         Assert.Equal(1, scene.Sound.KillSound1.playCount);
+    }
+
+    [Fact]
+    public void WithoutMonsterScriptAKilledMonsterLeavesTheScene()
+    {
+        BLE.Peripheral brush;
+        var scene = Connected(out brush);
+        Spawner(scene);
+        var first = UnityEngine.Object.FindObjectOfType<MonsterScript>().gameObject;
+        scene.Pause.UnPauseTheGame();
+        Host.Trigger(scene.Brush, scene.Surface("C", ToothSurfaceScript.Position.Outside), true);
+        Run(0.5f);
+        Assert.True(first == null);
+    }
+
+    [Fact]
+    public void WithoutMonsterScriptSwitchesToTheLowerJawAtTheThirteenthSurface()
+    {
+        BLE.Peripheral brush;
+        var scene = Connected(out brush);
+        Spawner(scene);
+        for (int i = 0; i < 11; i++) { Input.Press(KeyCode.Space); Run(0.05f); }
+        Assert.False(scene.LiveGrush.SwitchUpperLower);
+        Input.Press(KeyCode.Space);
+        Run(0.05f);
+        Assert.True(scene.LiveGrush.SwitchUpperLower);
+    }
+
+    [Fact]
+    public void TouchGameInDemoStartsAsWithoutDemo()
+    {
+        BLE.Peripheral brush;
+        var scene = Connected(out brush);
+        var game = TouchGame(scene);
+        game.demo = true;
+        Run(0.1f);
+        Assert.True(game.startScreen.visible);
+        Assert.False(game.winningBox.visible);
+        game.StartWithFirstMonster();
+        Assert.True(game.transform.position == scene.Surface("E", ToothSurfaceScript.Position.Outside).transform.position);
     }
 
     [Fact]

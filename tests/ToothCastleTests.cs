@@ -204,4 +204,27 @@ public class ToothCastleTests : GameHost
         Run(4.1f);
         Assert.False(mo.Congradulation.visible);
     }
+
+    [Fact]
+    public void TheSessionsEventAndAllItsToothRecordsShareOneIdJoinedFromTheTime()
+    {
+        Play(false);
+        Game.Monster.curTime = Game.Logic.curTime = new DateTime(2025, 11, 10, 10, 20, 30);
+        for (int i = 0; i < 24; i++) { Input.Press(KeyCode.Space); Run(0.05f); }
+        Game.Logic.upperUpdaload();
+        Assert.Equal("72025111010:20:30", Sent("tooth/insertBrushEvent.do", 1).Single()["t_data_id"]);
+        // The monsters' 48 records and the upper jaw's 42.
+        Assert.All(Sent("tooth/insertBrushData.do", 90), r => Assert.Equal("72025111010:20:30", r["t_data_id"]));
+    }
+
+    [Fact]
+    public void AfterTheWinTheButtonStillPushedStartsNoNewRound()
+    {
+        Play(false, 4);
+        for (int i = 0; i < 24; i++) { Input.Press(KeyCode.Space); Run(0.05f); }
+        Run(4.5f);
+        Assert.True(Scene.LiveGrush.ButtonPushed);
+        Assert.False(Game.Summary.activeSelf);
+        Assert.Equal(0f, Game.Clock.cooldown.fillAmount);
+    }
 }

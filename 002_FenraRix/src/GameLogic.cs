@@ -1127,10 +1127,9 @@ public class GameLogic : MonoBehaviour
         // Points are the total brushed seconds across all surfaces, truncated.
         int points = (int)total;
         int period = 1;
-        // The four numbers here are added as integers before any text is appended. For example,
-        // 2024+5+6+14 gives "2049", followed by ":minute:second". Together with the grusher id,
-        // this string forms t_data_id, which links the session record to its per-tooth records.
-        string timeString = curTime.Year + curTime.Month + curTime.Day + curTime.Hour + ":" + curTime.Minute + ":" + curTime.Second;
+        // The parts are joined as text, e.g. "20245614:minute:second". Together with the grusher
+        // id, this string forms t_data_id, which links the session record to its per-tooth records.
+        string timeString = curTime.Year.ToString() + curTime.Month + curTime.Day + curTime.Hour + ":" + curTime.Minute + ":" + curTime.Second;
 
         // Any hour up to and including 12 is reported as period 1, and later hours are reported as
         // period 2.
@@ -1158,7 +1157,7 @@ public class GameLogic : MonoBehaviour
     {
         // This must stay identical to the timeString built in updateEvent and lowerUpload so that
         // all records share one t_data_id.
-        string timeString = curTime.Year + curTime.Month + curTime.Day + curTime.Hour + ":" + curTime.Minute + ":" + curTime.Second;
+        string timeString = curTime.Year.ToString() + curTime.Month + curTime.Day + curTime.Hour + ":" + curTime.Minute + ":" + curTime.Second;
         string timeString2 = curTime.Year + "-" + curTime.Month + "-" + curTime.Day + "@" + curTime.Hour + ":" + curTime.Minute + ":" + curTime.Second;
         for (int i = 0; i <= 15; i++)
         {
@@ -1200,7 +1199,7 @@ public class GameLogic : MonoBehaviour
 
     public void lowerUpload()
     {
-        string timeString = curTime.Year + curTime.Month + curTime.Day + curTime.Hour + ":" + curTime.Minute + ":" + curTime.Second;
+        string timeString = curTime.Year.ToString() + curTime.Month + curTime.Day + curTime.Hour + ":" + curTime.Minute + ":" + curTime.Second;
         string timeString2 = curTime.Year + "-" + curTime.Month + "-" + curTime.Day + "@" + curTime.Hour + ":" + curTime.Minute + ":" + curTime.Second;
         for (int i = 16; i <= 31; i++)
         {

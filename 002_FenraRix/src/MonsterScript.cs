@@ -41,7 +41,7 @@ public class MonsterScript : MonoBehaviour
         // The splat is spawned first, at the monster's current position.
         ExplodeAndCoin();
 
-        Destroy(this);
+        Destroy(gameObject);
     }
 
     void ExplodeAndCoin()

@@ -25,8 +25,7 @@ public class time : MonoBehaviour
 
     void Update()
     {
-        // Only while the round runs. After the last monster CountDown empties the clock, until the
-        // brush's button, still pushed, starts MonsterObject's round again the next frame.
+        // Only while the round runs. After the last monster CountDown empties the clock.
         if (monster != null && monster.started && monster.TotalTime2 > 0)
         {
             cooldown.fillAmount = Mathf.Clamp01(monster.TotalTime / monster.TotalTime2);

@@ -193,7 +193,7 @@ namespace FenraRix
 				Debug.Log("space key was pressed");
 				UpdateCurrentPosition();
 			}
-			if(liveGrush.ButtonPushed && !started)
+			if(liveGrush.ButtonPushed && !started && !isfinish)
 			{
 				started = true;
 					TotalTime = gobrush.brushtime;
@@ -446,7 +446,7 @@ namespace FenraRix
 				t_tooth_id1="O_inside";
 				t_tooth_id2="P_inside";
 			}
-			string t_uid = curTime.Year + curTime.Month + curTime.Day + curTime.Hour + ":" + curTime.Minute + ":" + curTime.Second;
+			string t_uid = curTime.Year.ToString() + curTime.Month + curTime.Day + curTime.Hour + ":" + curTime.Minute + ":" + curTime.Second;
 			string tmpString1 = curTime.Year + "-" + curTime.Month + "-" + curTime.Day + "@" + curTime.Hour
 							+ ":" + curTime.Minute + ":" + curTime.Second;
 			string t_data = "t_toooth_id|" + t_tooth_id1 + ",t_grusher_id|" + SceneInfoSync.Instance.GrusherId + 		
@@ -956,6 +956,7 @@ namespace FenraRix
 	{
 		UnityEngine.Debug.Log("aaaa");
 		started = false;
+		isfinish = true;
 		this.currentSurface = 24;
 		this.currentActive = false;
 		try {

@@ -276,7 +276,7 @@ public class MonsterObjectWithoutMonsterScript : MonoBehaviour
         if (currentSurface < SurfaceList.Count - 1)
         {
             currentSurface++;
-            if (currentSurface == 24)
+            if (currentSurface == 12)
             {
                 ChangeBrushPosition();
             }

@@ -119,7 +119,6 @@ public class MonsterObject_Touch : MonoBehaviour {
 		// Both branches start paused with the start screen shown. The first monster is placed by
 		// the brush button, the space key or StartWithFirstMonster.
 		if (demo) {
-			ActiveTimer ();
 			InitializeSurfaceListFromGivenList ();
 			pauseGame.PauseTheGame ();
 			startScreen.MakeVisible ();
