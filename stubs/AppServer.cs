@@ -56,8 +56,8 @@ public class AppServer : IDisposable
             { "login/selecttodayfromMonthfirstday.do", f => One("TimeArray", Where(Events, f).Where(e => Date(e).CompareTo(f["t_data_time"].Substring(0, 8) + "01") >= 0 && Date(e).CompareTo(f["t_data_time"]) <= 0).OrderBy(When).ToList()) },
             { "point/selectMonthAvgPoint.do", f => One("monthlyAvgArrays", Averages(f, d => d.Year == int.Parse(f["yearNo"]) && d.Month == int.Parse(f["monthNo"]))) },
             { "point/selectWeekAvgPoint.do", f => One("weeklyAvgArrays", Averages(f, d => d.Year == int.Parse(f["yearNo"]) && new GregorianCalendar().GetWeekOfYear(d, CalendarWeekRule.FirstDay, DayOfWeek.Sunday) - 1 == int.Parse(f["weekNo"]))) },
-            { "login/selectBrushAmData.do", f => One("amBrushDataArray", LastSession(Where(Surfaces, f).Where(r => Date(r) == f["t_data_time"] && When(r).Hour <= 12))) },
-            { "login/selectBrushPmData.do", f => One("pmBrushDataArray", LastSession(Where(Surfaces, f).Where(r => Date(r) == f["t_data_time"] && When(r).Hour > 12))) },
+            { "login/selectBrushAmData.do", f => Half("amBrushDataArray", LastSession(Where(Surfaces, f).Where(r => Date(r) == f["t_data_time"] && When(r).Hour <= 12))) },
+            { "login/selectBrushPmData.do", f => Half("pmBrushDataArray", LastSession(Where(Surfaces, f).Where(r => Date(r) == f["t_data_time"] && When(r).Hour > 12))) },
             { "point/selectLastToothTime.do", f => One("BrushDataArray", LastSession(Where(Surfaces, f))) },
             // checks
             { "login/checkPhoneNum.do", f => One("msg", Account(f) ? "账号已经存在!" : "账号不存在!") },
@@ -246,6 +246,8 @@ public class AppServer : IDisposable
     }
 
     static Dictionary<string, object> One(string key, object value) { return new Dictionary<string, object> { { key, value } }; }
+    // A half-day without rows is answered with no array: BrushRecord reads null as nothing for that half.
+    static Dictionary<string, object> Half(string key, List<object> rows) { return rows.Count > 0 ? One(key, rows) : new Dictionary<string, object>(); }
     static string Get(Dictionary<string, string> r, string key) { string v; return r.TryGetValue(key, out v) ? v : null; }
     static double Num(Dictionary<string, string> r, string key) { double v; return double.TryParse(Get(r, key), NumberStyles.Float, CultureInfo.InvariantCulture, out v) ? v : 0; }
     // An event's or surface's time, and its date "yyyy-MM-dd".

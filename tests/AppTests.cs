@@ -102,7 +102,7 @@ public class LocalizationTests : TestHost
 
     [Theory]
     [InlineData(SystemLanguage.ChineseSimplified, "点击购买", "https://shop.example/goods")]
-    [InlineData(SystemLanguage.English, "Bye New", "https://store.example/product")]
+    [InlineData(SystemLanguage.English, "Buy Now", "https://store.example/product")]
     [InlineData(SystemLanguage.Japanese, "購入", "https://store.example/product")]
     [InlineData(SystemLanguage.German, "Buy", null)]
     public void BuyButtonShowsItsTextAndOpensTheLanguagesStore(SystemLanguage language, string text, string url)

@@ -280,6 +280,43 @@ public class BrushCommandTests : TestHost
         }
     }
 
+    // A second download in the run waits for the brush to fall silent again before it stops it.
+    [Fact]
+    public void ASecondDownloadIsStoppedOnlyOnceTheBrushIsSilentAgain()
+    {
+        using (var app = AppServer.Start())
+        {
+            BLE.Peripheral brush;
+            var download = Download(Connected(out brush), RecordsScene.Build(app));
+            brush.Stored.AddRange(Session(Morning, 130));
+            download.brshdatatest();
+            Run(31);
+            download.brshdatatest();
+            Run(1);
+            Assert.True(download.img.activeSelf);
+            Assert.Equal(3, Commands().Count);
+        }
+    }
+
+    // A session whose last packet comes cut to its last byte fails in the script: as in the engine,
+    // the error is logged and the download goes on to the next session.
+    [Fact]
+    public void ACutLastPacketIsLoggedAndTheNextSessionIsStillPosted()
+    {
+        Host.Strict = false;
+        using (var app = AppServer.Start())
+        {
+            BLE.Peripheral brush;
+            var download = Download(Connected(out brush), RecordsScene.Build(app));
+            var cut = Session(Morning.AddHours(-1), 100);
+            cut[3] = new byte[] { 0x55 };
+            brush.Stored.AddRange(cut.Concat(Session(Morning, 130)));
+            download.brshdatatest();
+            Until(() => Posted(app, "tooth/insertBrushData.do").Count >= 80);
+            Assert.Equal("130", Posted(app, "tooth/insertBrushEvent.do").Single()["t_point"]);
+        }
+    }
+
     [Fact]
     public void TheFirmwareIsWrittenInBlocksOfTwentyByteChunksAndTheBrushRebootsWhenAllowed()
     {

@@ -182,6 +182,8 @@ public class OtherGamesTests : TestHost
         var first = UnityEngine.Object.FindObjectOfType<MonsterScript>();
         Assert.True(first.transform.position == co.transform.position);
         Assert.Single(first.monsterTypeList, v => v.visible);
+        // The clone's looks are its own: the prefab's stay hidden.
+        Assert.DoesNotContain(monsterScript.monsterTypeList, v => v.visible);
         Assert.True(first.monsterType.visible);
         Assert.True(first.GetComponentInChildren<Animator>().GetCurrentAnimatorStateInfo(0).IsName("Arriving"));
 

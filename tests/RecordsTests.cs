@@ -274,10 +274,33 @@ public class RecordsTests : TestHost, IDisposable
         Assert.Equal(new[] { Red, Yellow, Yellow, Green }, seconds.Keys.Select(t => recordTeeth[t].color));
     }
 
-    // A day without surfaces: both replies empty, the chart all blue and the hint shown for 5 s.
+    // A day brushed only in the morning: the evening's reply holds no array and leaves the morning shown.
+    [Fact]
+    public void AMorningOnlyDayKeepsTheMorningsRecordShown()
+    {
+        s.Brushed(Morning, AM, 100);
+        var tracking = BrushingScene.Add("Tracking", s.Root.transform);
+        tracking.SetActive(false);
+        var record = s.Record(tracking.transform);
+        var calendar = s.Calendar(tracking.transform);
+        int replies = 0;
+        s.Server.OnSelectEventDataAM += _ => replies++;
+        s.Server.OnSelectEventDataPM += _ => replies++;
+        Host.Frame(0.05f);
+        calendar.OnDateItemClick(DateTime.Today.Day.ToString());
+        tracking.SetActive(true);
+        TestHost.Until(() => replies == 2);
+
+        Assert.True(record.isAM);
+        Assert.All(Teeth(record.transform.Find("NewTeeth")), t => Assert.Equal(ByTime(AM(t.Key + "_outside")), t.Value.color));
+        Assert.False(record.ts.activeSelf);
+    }
+
+    // A day whose session kept no seconds: the chart all blue and the hint shown for 5 s.
     [Fact]
     public void ARecordWithoutDataShowsTheBlueChartAndTheHintForFiveSeconds()
     {
+        s.Brushed(Morning, id => 0, 100);
         var tracking = BrushingScene.Add("Tracking", s.Root.transform);
         tracking.SetActive(false);
         var record = s.Record(tracking.transform);

@@ -43,6 +43,8 @@ public class BrushDatatest : MonoBehaviour
     public void brshdatatest()
     {
         GrusherId = UserInfoManager.Grush_ID;
+        // Each download starts its idle count afresh.
+        jsq = i;
 
         // Seconds since 1970 from the local clock, not UTC, passed to UTCdata to build the four
         // leading bytes of the command.
@@ -460,8 +462,6 @@ public class BrushDatatest : MonoBehaviour
         if (isstart)
         {
             jsq++;
-            // Because the two counters are never reset, a gap left over from one session carries
-            // into the next.
             if ((jsq) - i > 600)
             {
                 img.SetActive(false);

@@ -26,7 +26,7 @@ public class dg : MonoBehaviour
 			thisText.text = "点击购买";
 			Application.OpenURL ("https://shop.example/goods");
 		} else if ("English" == Application.systemLanguage.ToString()) {
-			thisText.text = "Bye New";
+			thisText.text = "Buy Now";
 			Application.OpenURL ("https://store.example/product");
 		}else if("Japanese" == Application.systemLanguage.ToString())
 		{

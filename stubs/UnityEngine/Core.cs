@@ -253,6 +253,13 @@ namespace UnityEngine
                 for (int i = 0; i < copy.Length; i++) copy.SetValue(Remap(copy.GetValue(i), map), i);
                 return copy;
             }
+            var list = v as IList;
+            if (list != null && v.GetType().IsGenericType && typeof(Object).IsAssignableFrom(v.GetType().GetGenericArguments()[0]))
+            {
+                var copy = (IList)Activator.CreateInstance(v.GetType());
+                foreach (var e in list) copy.Add(Remap(e, map));
+                return copy;
+            }
             return v;
         }
     }
@@ -448,7 +455,7 @@ namespace UnityEngine
                 {
                     Debug.LogError(e);
                     if (Host.Strict) throw;
-                    more = false; co.stack.Clear();
+                    co.stack.Clear(); break;
                 }
                 if (!more) { co.stack.Pop(); continue; }
                 var y = top.Current;
