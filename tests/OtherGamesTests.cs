@@ -146,8 +146,8 @@ public class OtherGamesTests : TestHost
         Assert.All(expected, e => Assert.Equal(e.Value, saved.Element(e.Key).Value));
     }
 
-    // The game that spawns a monster on each surface, wired as the scene file would wire it.
-    static void Spawner(BrushingScene scene)
+    // The game that spawns a monster on each surface, wired as the scene file would wire it; returns the prefab's script.
+    static MonsterScript Spawner(BrushingScene scene)
     {
         AddSounds(scene.Sound);
         var root = new GameObject("Game");
@@ -169,6 +169,7 @@ public class OtherGamesTests : TestHost
         game.monsterPrefab = prefab;
         root.SetActive(true);
         Run(0.1f);
+        return monsterScript;
     }
 
     [Fact]
@@ -176,7 +177,7 @@ public class OtherGamesTests : TestHost
     {
         BLE.Peripheral brush;
         var scene = Connected(out brush);
-        Spawner(scene);
+        var monsterScript = Spawner(scene);
 
         var co = scene.Surface("C", ToothSurfaceScript.Position.Outside);
         var first = UnityEngine.Object.FindObjectOfType<MonsterScript>();
