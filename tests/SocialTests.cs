@@ -44,6 +44,8 @@ public class SocialTests : TestHost, IDisposable
         for (int i = 1; i < 4; i++) canvas.GetChild(i).gameObject.SetActive(false);
         var row = new GameObject("row", typeof(RectTransform));
         ((RectTransform)row.transform).rect = new Rect(0, 0, 100, 40);
+        row.AddComponent<Text>();
+        UnityEngine.Object.DontDestroyOnLoad(row);
         a = App("A", row);
         b = App("B", row);
         root.gameObject.SetActive(true);
@@ -225,6 +227,16 @@ public class SocialTests : TestHost, IDisposable
     }
 
     [Fact]
+    public void AFriendsRowShowsTheFriendsName()
+    {
+        Parent("B", "Bob");
+        Connect(a, "A");
+        social.Send("A", "AcceptAdd:B");
+        Wait(() => a.friendList.childCount == 1);
+        Assert.Equal("Bob", MainScene.At<Text>(a.friendList, 0).text);
+    }
+
+    [Fact]
     public void ADentistsRequestShowsItsDetailsAndTheAnswersCarryTheDentistTag()
     {
         Connect(a, "A");
@@ -248,6 +260,18 @@ public class SocialTests : TestHost, IDisposable
         social.Send("A", "proposeMsg:childId:c1,Brush longer,dentist:doc1,Lee");
         Wait(() => a.infoPanel.activeSelf);
         Assert.Equal("牙医Lee向你发送了建议:\nBrush longer", Text(a.infoPanel));
+        Assert.Equal("来自牙医Lee的建议:\nBrush longer", PlayerPrefs.GetString("c1_lastAdvise"));
+    }
+
+    [Fact]
+    public void ADentistsAdviceDuringAGameIsKeptUnderTheChildOnceTheGameIsLeft()
+    {
+        Connect(a, "A");
+        user.gameState = GameState.Gaming;
+        social.Send("A", "proposeMsg:childId:c1,Brush longer,dentist:doc1,Lee");
+        Wait(() => a.messageQueue.Count == 1);
+        user.gameState = GameState.NotGaming;
+        Wait(() => a.infoPanel.activeSelf);
         Assert.Equal("来自牙医Lee的建议:\nBrush longer", PlayerPrefs.GetString("c1_lastAdvise"));
     }
 
@@ -329,5 +353,27 @@ public class SocialTests : TestHost, IDisposable
         Assert.False(canvas.GetChild(2).gameObject.activeSelf);
         Assert.True(SpinWait.SpinUntil(() => a.pkReceiveMsg != "", 10000));
         Assert.Equal("Bea拒绝了你的邀请", a.pkReceiveMsg);
+    }
+
+    [Fact]
+    public void ChallengeInviteAndResponseRowsShowTheirMessages()
+    {
+        Connect(a, "A");
+        social.Send("A", "PKInvite:B#cM#Mira#Xiaoyaxian#cA");
+        Wait(() => canvas.GetChild(2).gameObject.activeSelf);
+        social.Send("A", "PKResponse:PKAce%B#cJ#Jonah");
+        Wait(() => canvas.GetChild(1).gameObject.activeSelf);
+        Assert.Equal("Mira邀请你进行小牙仙游戏", MainScene.At<Text>(canvas, 2, 0, 0, 0, 0).text);
+        Assert.Equal("Jonah接受了你的pk邀请", MainScene.At<Text>(canvas, 1, 0, 0, 0, 0).text);
+    }
+
+    [Fact]
+    public void ChallengeResultRowsShowTheRankedNamesAndScores()
+    {
+        Connect(a, "A");
+        social.Send("A", "PKResult:B#Mira#388%C#Jonah#412");
+        Wait(() => canvas.GetChild(3).gameObject.activeSelf);
+        Assert.Equal("Jonah 412", MainScene.At<Text>(canvas, 3, 0, 2, 1, 0, 0).text);
+        Assert.Equal("Mira 388", MainScene.At<Text>(canvas, 3, 0, 2, 1, 0, 1).text);
     }
 }

@@ -193,6 +193,7 @@ public class Client : MonoBehaviour
                 }
                 else if (item.Contains("proposeMsg"))
                 {
+                    isDentist = true;
                     // Splitting on both ':' and ',' yields alternating keys and values. Index 2 is
                     // the child id, 3 is the advice text and 6 is the dentist name. Advice text
                     // that itself contains ':' or ',' shifts these indexes.
@@ -472,6 +473,7 @@ public class Client : MonoBehaviour
                 // children, the new row is placed at y = -240.
                 float y = -temp * newFriend.GetComponent<RectTransform>().rect.height;
                 newFriend.transform.localPosition = new Vector3(0, y, 0);
+                newFriend.GetComponentInChildren<Text>(true).text = pkReceiveMsg;
                 main.parent.parent.parent.gameObject.SetActive(true);
                 pkmsg = pkMessage.None;
                 pkReceiveMsg = string.Empty;
@@ -486,6 +488,7 @@ public class Client : MonoBehaviour
                 newFriend.transform.localScale = new Vector3(1, 1, 1);
                 float y = -temp * newFriend.GetComponent<RectTransform>().rect.height;
                 newFriend.transform.localPosition = new Vector3(0, y, 0);
+                newFriend.GetComponentInChildren<Text>(true).text = pkReceiveMsg;
                 main.parent.parent.parent.gameObject.SetActive(true);
                 pkmsg = pkMessage.None;
                 pkReceiveMsg = string.Empty;
@@ -495,8 +498,7 @@ public class Client : MonoBehaviour
 
                 Transform main = GameObject.FindWithTag("Canvas").transform.GetChild(3).GetChild(0).GetChild(2).GetChild(1).GetChild(0);
 
-                // One result row is created per ranked entry. The rows are created here, but their
-                // text is not filled in.
+                // One result row is created per ranked entry, showing its name and score.
                 for (int i = 0; i < scoreRank.Length; i++)
                 {
                     int temp = main.childCount;
@@ -506,6 +508,7 @@ public class Client : MonoBehaviour
                     newFriend.transform.localScale = new Vector3(1, 1, 1);
                     float y = -temp * newFriend.GetComponent<RectTransform>().rect.height;
                     newFriend.transform.localPosition = new Vector3(0, y, 0);
+                    newFriend.GetComponentInChildren<Text>(true).text = nameRank[i] + " " + scoreRank[i];
                 }
                 // Activates the result panel, four levels above the row container.
                 main.parent.parent.parent.parent.gameObject.SetActive(true);
@@ -699,6 +702,7 @@ public class Client : MonoBehaviour
         newFriend.transform.localScale = new Vector3(1, 1, 1);
         float y = -count * newFriend.GetComponent<RectTransform>().rect.height;
         newFriend.transform.localPosition = new Vector3(0, y, 0);
+        newFriend.GetComponentInChildren<Text>(true).text = selectUser;
 
         // The names and ids are two parallel '@' lists, so each entry must be added to both in the
         // same order.
