@@ -208,7 +208,11 @@ public class SocialTests : TestHost, IDisposable
         Assert.Equal(idA + "@" + idB, user.ParentFriendLisetIds);
         Assert.Equal("B", user.friendsInfo);
         Wait(() => Asked("login/updateParentFriends.do") == 1);
-        lock (app.Requests) Assert.Equal("A B", app.Requests.Last().Form["t_user_account"] + " " + app.Requests.Last().Form["t_parent_friends"]);
+        lock (app.Requests)
+        {
+            var update = app.Requests.Last(r => r.Path == "login/updateParentFriends.do").Form;
+            Assert.Equal("A B", update["t_user_account"] + " " + update["t_parent_friends"]);
+        }
     }
 
     [Fact]
