@@ -274,11 +274,9 @@ public class RecordsTests : TestHost, IDisposable
         Assert.Equal(new[] { Red, Yellow, Yellow, Green }, seconds.Keys.Select(t => recordTeeth[t].color));
     }
 
-    // A day brushed only in the morning: the evening's reply holds no array and leaves the morning shown.
-    [Fact]
-    public void AMorningOnlyDayKeepsTheMorningsRecordShown()
+    // Today clicked in the calendar of a tracking view, once both half-day replies are in.
+    BrushRecord TodaysRecord()
     {
-        s.Brushed(Morning, AM, 100);
         var tracking = BrushingScene.Add("Tracking", s.Root.transform);
         tracking.SetActive(false);
         var record = s.Record(tracking.transform);
@@ -290,6 +288,15 @@ public class RecordsTests : TestHost, IDisposable
         calendar.OnDateItemClick(DateTime.Today.Day.ToString());
         tracking.SetActive(true);
         TestHost.Until(() => replies == 2);
+        return record;
+    }
+
+    // A day brushed only in the morning: the evening's reply holds no array and leaves the morning shown.
+    [Fact]
+    public void AMorningOnlyDayKeepsTheMorningsRecordShown()
+    {
+        s.Brushed(Morning, AM, 100);
+        var record = TodaysRecord();
 
         Assert.True(record.isAM);
         Assert.All(Teeth(record.transform.Find("NewTeeth")), t => Assert.Equal(ByTime(AM(t.Key + "_outside")), t.Value.color));
@@ -301,17 +308,7 @@ public class RecordsTests : TestHost, IDisposable
     public void ARecordWithoutDataShowsTheBlueChartAndTheHintForFiveSeconds()
     {
         s.Brushed(Morning, id => 0, 100);
-        var tracking = BrushingScene.Add("Tracking", s.Root.transform);
-        tracking.SetActive(false);
-        var record = s.Record(tracking.transform);
-        var calendar = s.Calendar(tracking.transform);
-        int replies = 0;
-        s.Server.OnSelectEventDataAM += _ => replies++;
-        s.Server.OnSelectEventDataPM += _ => replies++;
-        Host.Frame(0.05f);
-        calendar.OnDateItemClick(DateTime.Today.Day.ToString());
-        tracking.SetActive(true);
-        TestHost.Until(() => replies == 2);
+        var record = TodaysRecord();
 
         Assert.All(Teeth(record.transform.Find("NewTeeth")).Values, t => Assert.Equal(Blue, t.color));
         Assert.True(record.ts.activeSelf);
