@@ -71,10 +71,15 @@ public class ScreenTests : TestHost
             Assert.Equal("JumpMode= TrueTimeCOunter 0.45\nX = 0 Y = 0\n\n\n", GUI.TextAreaShown);
             Brush(scene, "E", Position.Outside, true);
             Assert.Equal(1.05f, ColorOf(scene, "E").b, 5);
+            // Once destroyed, the overlay brightens no tooth.
+            Object.Destroy(sdk.gameObject);
+            Host.Frame(0.05f);
+            Brush(scene, "E", Position.Outside, false);
+            Assert.Equal(1.05f, ColorOf(scene, "E").b, 5);
         }
         finally
         {
-            // testsdk never unsubscribes: drop it so that later tests' teeth are left alone.
+            // A failed step may leave testsdk subscribed: drop it so that later tests' teeth are left alone.
             typeof(GrushAPIScript).GetField("OnToothUpdate", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, null);
         }
     }

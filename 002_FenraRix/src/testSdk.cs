@@ -20,6 +20,11 @@ public class testsdk : MonoBehaviour
         _messageRectangle = new Rect(5, Screen.height - messageBoxHeight, Screen.width - 5, Screen.height - 40);
     }
 
+    void OnDestroy()
+    {
+        GrushAPIScript.OnToothUpdate -= OnToothUpdate;
+    }
+
     void Update()
     {
         _messageList[0] = "JumpMode= "+follow.BigJump + "TimeCOunter "+follow.TimeCounter;
