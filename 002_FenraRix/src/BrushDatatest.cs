@@ -336,10 +336,10 @@ public class BrushDatatest : MonoBehaviour
         DateTime dtStart = DateTime.Parse("1970-01-01 00:00:00");
         timeStampToDateTime = dtStart.AddSeconds(starttime);
         int _lengthofstar = 1;
-        // The parts are added as numbers, not joined as text. For example, 2024-5-6 at 7:08:09
-        // gives "2042:8:9". This string forms the second half of t_data_id, and the other uploads
-        // build it the same way, so they share one id.
-        string _datatime = "" + (timeStampToDateTime.Year + timeStampToDateTime.Month + timeStampToDateTime.Day + timeStampToDateTime.Hour) + ":"
+        // The parts are joined as text. For example, 2024-5-6 at 7:08:09 gives "2024567:8:9".
+        // This string forms the second half of t_data_id, and the other uploads build it the same
+        // way, so they share one id.
+        string _datatime = "" + timeStampToDateTime.Year + timeStampToDateTime.Month + timeStampToDateTime.Day + timeStampToDateTime.Hour + ":"
             + (timeStampToDateTime.Minute) + ":" + (timeStampToDateTime.Second);
         if (timeStampToDateTime.Hour <= 12)
         {
@@ -377,7 +377,7 @@ public class BrushDatatest : MonoBehaviour
         timeStampToDateTime = dtStart.AddSeconds(starttime);
 
 
-        string _datatime = "" + (timeStampToDateTime.Year + timeStampToDateTime.Month + timeStampToDateTime.Day + timeStampToDateTime.Hour) + ":"
+        string _datatime = "" + timeStampToDateTime.Year + timeStampToDateTime.Month + timeStampToDateTime.Day + timeStampToDateTime.Hour + ":"
             + (timeStampToDateTime.Minute) + ":" + (timeStampToDateTime.Second);
         string _durtime = "" + timeStampToDateTime.Year + "-" + timeStampToDateTime.Month + "-" + timeStampToDateTime.Day +
             "@" + timeStampToDateTime.Hour + ":" + timeStampToDateTime.Minute + ":" + timeStampToDateTime.Second;
@@ -419,7 +419,7 @@ public class BrushDatatest : MonoBehaviour
         DateTime timeStampToDateTime;
         DateTime dtStart = DateTime.Parse("1970-01-01 00:00:00");
         timeStampToDateTime = dtStart.AddSeconds(starttime);
-        string _datatime = "" + (timeStampToDateTime.Year + timeStampToDateTime.Month + timeStampToDateTime.Day + timeStampToDateTime.Hour) + ":"
+        string _datatime = "" + timeStampToDateTime.Year + timeStampToDateTime.Month + timeStampToDateTime.Day + timeStampToDateTime.Hour + ":"
             + (timeStampToDateTime.Minute) + ":" + (timeStampToDateTime.Second);
         string _durtime = "" + timeStampToDateTime.Year + "-" + timeStampToDateTime.Month + "-" + timeStampToDateTime.Day +
             "@" + timeStampToDateTime.Hour + ":" + timeStampToDateTime.Minute + ":" + timeStampToDateTime.Second;
