@@ -48,7 +48,7 @@ public class ScreenTests : TestHost
         Brush(scene, "C", Position.Outside, false);
         Brush(scene, "D", Position.Biting, true);
         Host.Frame(0.05f);
-        Assert.Equal("C-Outside-Exit\r\nD-Biting-Enter\r\n", GUI.TextAreaShown);
+        Assert.Equal("C-Outside-Enter\r\nC-Outside-Exit\r\nD-Biting-Enter\r\n", GUI.TextAreaShown);
         Assert.Equal(1.05f * 1.05f, ColorOf(scene, "C").r, 5);
         Assert.Equal(1.05f, ColorOf(scene, "D").g, 5);
     }

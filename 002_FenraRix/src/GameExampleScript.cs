@@ -14,7 +14,7 @@ public class GameExampleScript : MonoBehaviour
 	{
 		var rectHeight = Screen.height * 0.2f;
 		// The box starts 20% of the screen height above the bottom edge.
-		_messageRectangle = new Rect(5, Screen.height - rectHeight, Screen.width - 5, Screen.height - 5);
+		_messageRectangle = new Rect(5, Screen.height - rectHeight, Screen.width - 5, rectHeight - 5);
 	}
 
 	void OnEnable()
@@ -36,8 +36,8 @@ public class GameExampleScript : MonoBehaviour
 	private void Message(string message)
 	{
 		_messageList.Add(message);
-		// With >=, the list keeps at most MaxMessages - 1 entries, so at 3 only two lines show.
-		if (_messageList.Count >= MaxMessages)
+		// The list keeps at most MaxMessages entries, dropping the oldest.
+		if (_messageList.Count > MaxMessages)
 		{
 			_messageList.RemoveAt(0);
 		}

@@ -17,7 +17,7 @@ public class testsdk : MonoBehaviour
 
         float messageBoxHeight = Screen.height * 0.25f;
 
-        _messageRectangle = new Rect(5, Screen.height - messageBoxHeight, Screen.width - 5, Screen.height - 40);
+        _messageRectangle = new Rect(5, Screen.height - messageBoxHeight, Screen.width - 5, messageBoxHeight - 40);
     }
 
     void OnDestroy()
