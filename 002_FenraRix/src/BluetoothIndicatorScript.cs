@@ -70,7 +70,9 @@ public class BluetoothIndicatorScript : MonoBehaviour
 	// Use this for initialization
 	void Start()
 	{
-		_timeout = 0f;
+		// A blinking state set before Start keeps its timer.
+		if (_state != States.Connecting && _state != States.LostCommunications)
+			_timeout = 0f;
 	}
 
 	// Update is called once per frame

@@ -58,6 +58,8 @@ public class GameLogic : MonoBehaviour
 
         lastId = 0;
 
+        currentTooth = currentSurface = lastTooth = null;
+
         ProgressBar.currentPercent = 0;
 
         for (int i = 0; i < TeethNumber.Length; i++)
@@ -1268,8 +1270,8 @@ public class GameLogic : MonoBehaviour
                         // Tooth numbers start at 1 and array indices at 0, so index = tooth - 1.
                         currentId = tooth - 1;
                     Debug.Log(currentTooth + " " + currentSurface + " " + currentId  +"current ID");
-                    // A new blink coroutine starts only when the tooth changes. The old coroutine
-                    // exits on its own because its loop checks currentId.
+                    // A new blink coroutine starts only when the tooth changes, and it replaces the
+                    // old one, which may blink the same index.
                     if (lastTooth != currentTooth)
                         {
                             BluetoothLEHardwareInterface.Log(string.Format("***** mo.isslow {0}, currentTooth: {1}", mo.islow, currentTooth));
@@ -1304,6 +1306,7 @@ public class GameLogic : MonoBehaviour
                                     {
                                         currentId = 14;
                                     }
+                                    StopAllCoroutines();
                                     StartCoroutine(blinkTooth(currentId));
                                 }
                             }
@@ -1337,6 +1340,7 @@ public class GameLogic : MonoBehaviour
                                     {
                                         currentId = 30;
                                     }
+                                    StopAllCoroutines();
                                     StartCoroutine(blinkTooth(currentId));
                                 }
                             }
@@ -1481,11 +1485,10 @@ public class GameLogic : MonoBehaviour
         // The countdown is reset on every call. After 10 one-second steps the panel closes, the
         // label is reset for next time, and the button action runs.
         TotalTime = 10;
-        while (TotalTime >= 0)
+        while (TotalTime > 0)
         {
             yield return new WaitForSeconds(1);
-            // The loop runs until TotalTime reaches -1, so one extra second passes after the panel
-            // closes and the label then reads "-1 s".
+            // The loop ends once TotalTime reaches 0, so the button action runs once.
             TotalTime--;
             TimeText.text = TotalTime.ToString() + " s";
             if (TotalTime <= 0)
