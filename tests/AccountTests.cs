@@ -463,4 +463,18 @@ public class AccountTests : TestHost
             Assert.Empty(s.ChildRows());
         }
     }
+
+    [Fact]
+    public void FeedbackWithACommaIsSentWhole()
+    {
+        using (var app = AppServer.Start())
+        {
+            var s = MainScene.Build(app);
+            s.Service.inputfield.text = "Great app, thanks";
+            s.Service.Sendmessage();
+            TestHost.Until(() => Sent(app, "feedback/createNewFeedback.do").Count == 1);
+            Assert.Equal("Great app, thanks", Sent(app, "feedback/createNewFeedback.do").Single()["t_feedback_content"]);
+        }
+    }
+
 }

@@ -238,9 +238,10 @@ public class BackServer : MonoBehaviour
     /// </summary>
     /// <param name="tabname">表名</param>
     /// <param name="value">插入的参数对</param>
-	public void PostToServer_Insert(string tabname, string value)
+    /// <param name="data">typed values as column, value, column, value: added as they are, so a ',' or '|' stays in its value</param>
+	public void PostToServer_Insert(string tabname, string value, params string[] data)
     {
-        StartCoroutine(DoInsert(tabname, value));
+        StartCoroutine(DoInsert(tabname, value, data));
     }
 
     /// <summary>
@@ -517,7 +518,7 @@ public class BackServer : MonoBehaviour
     /// </summary>
     /// <param name="tabName">操作名</param>
     /// <param name="tabValue">插入的参数对</param>
-    private IEnumerator DoInsert(string tabName, string tabValue)
+    private IEnumerator DoInsert(string tabName, string tabValue, string[] data)
     {
         var form = new WWWForm();
         var keyvalue = tabValue.Split(',');
@@ -527,6 +528,10 @@ public class BackServer : MonoBehaviour
             var para = par.Split('|');
             Debug.Log(para[0]);
             form.AddField(para[0], para[1]);
+        }
+        for (int i = 0; i + 1 < data.Length; i += 2)
+        {
+            form.AddField(data[i], data[i + 1]);
         }
         var getData = new WWW(serverAddress + insertAddress[tabName], form);
         Debug.Log(serverAddress + insertAddress[tabName]);

@@ -34,15 +34,15 @@ public class Parentcontrol : MonoBehaviour
     private void InsertToServer(Childs childs)
     {
         Debug.Log("parentcontrol de userid: " + childs.grusherSex);
-        // The row is sent as comma-separated "column|value" pairs. A new child starts with 20
-        // flowers and zero points, game counts, coins, medals and diamonds.
-        string data = "t_grusher_name|" + childs.grusherName + ",t_grusher_type|0,t_grusher_parent_id|" + UserInfoManager.GetInstance().userId
+        // The row is sent as comma-separated "column|value" pairs, the typed name and birthday passed
+        // apart as data. A new child starts with 20 flowers and zero points, game counts, coins,
+        // medals and diamonds.
+        string data = "t_grusher_type|0,t_grusher_parent_id|" + UserInfoManager.GetInstance().userId
                         + ",t_grusher_gender|" + childs.grusherSex
-                         + ",t_grusher_birthday|" + childs.grusherbirth
                          + ",t_grusher_flower|20,t_total_point|0,t_count_sbb|0,t_count_xyx|0,t_count_all|0,t_use_hand_habit|" + childs.grusherUseHand
                         + ",t_grusher_headindex|" + childs.grusherHeadIndex + ",t_grusher_gold|0,t_grusher_silvermedal|0,t_grusher_goldmedal|0,t_grusher_diamond|0" ;
         
-        BackServer.GetInstance().PostToServer_Insert("t_grusher_info", data);
+        BackServer.GetInstance().PostToServer_Insert("t_grusher_info", data, "t_grusher_name", childs.grusherName, "t_grusher_birthday", childs.grusherbirth);
     }
 
     /// <summary>

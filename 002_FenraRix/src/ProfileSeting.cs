@@ -54,8 +54,8 @@ public class ProfileSeting : MonoBehaviour {
 	public void updateFeedBack(){
 		Debug.Log (feedbackInput.text);
 		string newFeedback = feedbackInput.text;
-		string setValueAr = "t_feedback_people_id|"+UserInfoManager.GetInstance().userId+",t_feedback_content|"+newFeedback;
-		BackServer.GetInstance().PostToServer_Insert ("t_feedback_info",setValueAr);
+		string setValueAr = "t_feedback_people_id|"+UserInfoManager.GetInstance().userId;
+		BackServer.GetInstance().PostToServer_Insert ("t_feedback_info",setValueAr,"t_feedback_content",newFeedback);
 	}
 
 

@@ -6,8 +6,8 @@ public class SendtoServicer : MonoBehaviour
     public InputField inputfield;
     public void Sendmessage()
     {
-        // Uses the same "column|value" comma-joined format as the child insert.
-        text = "t_feedback_people_id|" + UserInfoManager.GetInstance().userId + ",t_feedback_content|" + inputfield.text;
-        BackServer.GetInstance().PostToServer_Insert("t_feedback_info", text);
+        // Uses the same "column|value" comma-joined format as the child insert, the typed text passed apart as data.
+        text = "t_feedback_people_id|" + UserInfoManager.GetInstance().userId;
+        BackServer.GetInstance().PostToServer_Insert("t_feedback_info", text, "t_feedback_content", inputfield.text);
     }
 }
