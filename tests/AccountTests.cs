@@ -477,4 +477,20 @@ public class AccountTests : TestHost
         }
     }
 
+    [Fact]
+    public void ARegistrationWhosePasswordsDifferIsNotTaken()
+    {
+        using (var app = AppServer.Start())
+        {
+            var s = MainScene.Build(app);
+            Host.Frame(0.05f);
+            var r = s.Register;
+            r.usernameField.text = "ann";
+            r.passwordField.text = "p1";
+            r.confirmPasswordField.text = "p2";
+            r.ReadFields();
+            Assert.Null(s.Data.theUser);
+            Assert.True(r.theWindow.theObject.activeSelf);
+        }
+    }
 }

@@ -37,6 +37,10 @@ public class ReadRegister : MonoBehaviour
         {
             data.password = passwordField.text;
         }
+        else
+        {
+            problemRegister = true;
+        }
         
         if (emailField.text == confirmEmailField.text)
         {
