@@ -133,6 +133,7 @@ public class LoginTest : MonoBehaviour {
         }
         else
         {
+            msg = TTABLE.get("Password format is wrong!");
             isError = true;
 
         }
@@ -209,6 +210,7 @@ public class LoginTest : MonoBehaviour {
             if (UserInfoManager.GetInstance().userStatus == 1)
             {
                 InputPhoneText = UserInfoManager.GetInstance().userAccount;
+                InputPsd.text = UserInfoManager.GetInstance().userPassward;
                 Debug.Log("LoginTest: GetMessageLogin()   account=" + InputPhoneText);
             }
             else {
