@@ -36,6 +36,7 @@ public class RegNewGrusherScript : MonoBehaviour
     public void ReadFields()
     {
         problemRegister = false;
+        warningText.text = string.Empty;
         grusherData = new GrusherData();
 
         grusherData.grusherName = grusherName.text;
