@@ -99,19 +99,19 @@ public class MainFrame : MonoBehaviour
             if (Application.internetReachability != NetworkReachability.NotReachable)
             {
                 // once one 同期第一次　ネットまだ念によう　再ログインよう
-                int count = PlayerPrefs.GetInt(id + "EventCount", 0);
+                int count = PlayerPrefs.GetInt(cid + "EventCount", 0);
                 if (count > 0)
                 {
                     for (int i = 1; i <= count; i++) //iは1 だからチェックする
                     {
-                        var info = PlayerPrefs.GetString(id + "Event" + i, string.Empty);
+                        var info = PlayerPrefs.GetString(cid + "Event" + i, string.Empty);
                         if (info != string.Empty)
                         {
                             BackServer.GetInstance().PostToServer_Insert("t_brush_tooth_event", info);
                         }
                     }
                 }
-                PlayerPrefs.SetInt(id + "EventCount", 0);
+                PlayerPrefs.SetInt(cid + "EventCount", 0);
 
                 // 最初の1回　ネットへのイベント回数
 
