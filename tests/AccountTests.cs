@@ -463,4 +463,34 @@ public class AccountTests : TestHost
             Assert.Empty(s.ChildRows());
         }
     }
+
+    [Fact]
+    public void FeedbackWithACommaIsSentWhole()
+    {
+        using (var app = AppServer.Start())
+        {
+            var s = MainScene.Build(app);
+            s.Service.inputfield.text = "Great app, thanks";
+            s.Service.Sendmessage();
+            TestHost.Until(() => Sent(app, "feedback/createNewFeedback.do").Count == 1);
+            Assert.Equal("Great app, thanks", Sent(app, "feedback/createNewFeedback.do").Single()["t_feedback_content"]);
+        }
+    }
+
+    [Fact]
+    public void ARegistrationWhosePasswordsDifferIsNotTaken()
+    {
+        using (var app = AppServer.Start())
+        {
+            var s = MainScene.Build(app);
+            Host.Frame(0.05f);
+            var r = s.Register;
+            r.usernameField.text = "ann";
+            r.passwordField.text = "p1";
+            r.confirmPasswordField.text = "p2";
+            r.ReadFields();
+            Assert.Null(s.Data.theUser);
+            Assert.True(r.theWindow.theObject.activeSelf);
+        }
+    }
 }
