@@ -286,6 +286,10 @@ public class OtherGamesTests : TestHost
         Run(1);
         Assert.Equal(1, gold.playCount);
         Assert.True(go == null);
+        // The sound, taken off the coin, plays to its end.
+        Assert.True(gold != null && gold.isPlaying);
+        Run(1);
+        Assert.True(gold == null);
     }
 
     [Fact]

@@ -26,7 +26,10 @@ public class CoinCollected : MonoBehaviour {
             // remaining distance is within one step.
             if(transform.position == target)
             {
+                // The sound is taken off the coin so that it plays to its end, and goes then.
+                GoldSound.transform.parent = null;
                 GoldSound.Play();
+                Destroy(GoldSound.gameObject, GoldSound.clip.length);
                 // Destroy takes effect after this frame, so the move below still runs once more.
                 Destroy(gameObject);
             }

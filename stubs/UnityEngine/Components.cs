@@ -63,13 +63,18 @@ namespace UnityEngine
         public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex) { return new AnimatorStateInfo { state = state }; }
     }
 
-    public class AudioSource : Behaviour
+    public class AudioClip : Object
     {
         public float length = 1f;
+    }
+
+    public class AudioSource : Behaviour
+    {
+        public AudioClip clip = new AudioClip();
         public int playCount;
         float endAt = -1;
         public bool isPlaying { get { return Time.time < endAt; } }
-        public void Play() { playCount++; endAt = Time.time + length; }
+        public void Play() { playCount++; endAt = Time.time + clip.length; }
     }
 
     public class ParticleSystem : Component
