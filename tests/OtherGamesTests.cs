@@ -227,6 +227,39 @@ public class OtherGamesTests : TestHost
     }
 
     [Fact]
+    public void WithoutMonsterScriptKillsTheLastMonsterOnce()
+    {
+        BLE.Peripheral brush;
+        var scene = Connected(out brush);
+        Spawner(scene);
+        var game = UnityEngine.Object.FindObjectOfType<MonsterObjectWithoutMonsterScript>();
+        game.demo = false;
+        for (int i = 0; i < 23; i++) { Input.Press(KeyCode.Space); Run(0.05f); }
+        scene.Pause.UnPauseTheGame();
+        var oi = scene.Surface("O", ToothSurfaceScript.Position.Inside);
+        Host.Trigger(scene.Brush, oi, true);
+        Run(2.5f);
+        Assert.True(game.winningBox.visible);
+        Host.Trigger(scene.Brush, oi, false);
+        Host.Trigger(scene.Brush, oi, true);
+        Run(1);
+        Assert.Equal(1, scene.Sound.KillSound1.playCount);
+    }
+
+    [Fact]
+    public void TouchGameTakesNoHitBeforeTheFirstMonster()
+    {
+        BLE.Peripheral brush;
+        var scene = Connected(out brush);
+        var game = TouchGame(scene);
+        Run(0.1f);
+        scene.Pause.UnPauseTheGame();
+        Host.Trigger(scene.Brush, scene.Surface("E", ToothSurfaceScript.Position.Outside), true);
+        Run(0.1f);
+        Assert.False(game.stars.isPlaying);
+    }
+
+    [Fact]
     public void TouchGameInDemoStartsAsWithoutDemo()
     {
         BLE.Peripheral brush;

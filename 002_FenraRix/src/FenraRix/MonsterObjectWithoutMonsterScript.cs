@@ -130,8 +130,8 @@ public class MonsterObjectWithoutMonsterScript : MonoBehaviour
         }
 
         // The timer runs only while the latest tooth update was SurfaceDown on the current
-        // surface.
-        if (currentActive)
+        // surface and its monster is still there (after the last one none is).
+        if (currentActive && activeMonster != null)
         {
             ActiveTimer();
         }

@@ -449,8 +449,8 @@ public class MonsterObject_Touch : MonoBehaviour {
 	}
 
 	bool checkIfSameToothPlacement (ToothUpdateScript toothUpdate) {
-		// Compares the surface object itself, not its ID.
-		if (toothUpdate.ToothSurface == SurfaceList[currentSurface]) {
+		// Compares the surface object itself, not its ID. Before the first monster no surface matches.
+		if (currentSurface != -1 && toothUpdate.ToothSurface == SurfaceList[currentSurface]) {
 			return true;
 		}
 		return false;
