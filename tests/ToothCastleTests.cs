@@ -176,6 +176,15 @@ public class ToothCastleTests : GameHost
     }
 
     [Fact]
+    public void TheVoiceNamesTheSurfaceTheMonsterMovesTo()
+    {
+        Play(false);
+        for (int i = 0; i < 3; i++) { Input.Press(KeyCode.Space); Run(0.05f); }
+        // A_up, the upper biting surface: English clip 1.
+        Assert.Equal(1, Scene.Sound.voiceClip[1].playCount);
+    }
+
+    [Fact]
     public void AfterTheLastMonsterTheSessionScoreAndCoinsArePostedAndTheWinningScreenShows()
     {
         Play(false);

@@ -610,7 +610,8 @@ namespace FenraRix
 	
 	void PlayVoiceIfNecessary()
 	{
-		string teethPosition = FindSurfaceID(SurfaceList[currentSurface]);
+		// The clips go by tooth and o, i or b (e.g. "Ab"), as the data centre names surfaces.
+		string teethPosition = FindSurfaceID(SurfaceList[currentSurface]).Replace("_outside","o").Replace("_inside","i").Replace("_up","b");
 		if (music.active == true)
 		{
 			if (this.language == 1) // Chinese
