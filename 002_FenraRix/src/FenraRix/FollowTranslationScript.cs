@@ -43,7 +43,10 @@ namespace FenraRix
             Quaternion q = Quaternion.Euler(0, 0, 0);
             transform.rotation = q;
 
-            y1 = HelperClass.paravalues(FollowTransform.transform.rotation);
+            if (FollowTransform != null)
+            {
+                y1 = HelperClass.paravalues(FollowTransform.transform.rotation);
+            }
         }
 
         void Update()
