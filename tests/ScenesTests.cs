@@ -69,13 +69,13 @@ public class ScenesTests : TestHost
     }
 
     [Fact]
-    public void ScrollToTopMovesTheParentalCentersListToItsMiddle()
+    public void ScrollToTopMovesTheParentalCentersListToItsTop()
     {
         GameObject[] panels;
         var change = MainPanels(out panels);
         var list = Add<ScrollRect>("List", Add("ParentalCenterScene", null).transform);
         change.ScrollToTop();
-        Assert.Equal(0.5f, list.verticalNormalizedPosition);
+        Assert.Equal(1f, list.verticalNormalizedPosition);
     }
 
     [Fact]
@@ -285,5 +285,19 @@ public class ScenesTests : TestHost
         Host.Frame(0.05f);
         Assert.True(animator.GetCurrentAnimatorStateInfo(0).IsName("Animation4"));
         Assert.False(on(avatars.prevAvatarButton));
+    }
+
+    // Reached through the login, which hides the main panel: leaving the deleted account shows it again.
+    [Fact]
+    public void AfterDeletingTheAccountTheMainPanelIsShownAgain()
+    {
+        GameObject[] panels;
+        var change = MainPanels(out panels);
+        panels[1].SetActive(true);
+        change.ChangeToParentalCenter_login();
+        change.openSelf(25);
+        change.BackToMainDelAccount();
+        Assert.True(panels[1].activeSelf);
+        Assert.False(panels[2].activeSelf || panels[25].activeSelf);
     }
 }

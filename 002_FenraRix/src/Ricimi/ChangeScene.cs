@@ -63,9 +63,8 @@ namespace Ricimi
 			// child, since both results are used without a check.
 			ScrollRect scroll = GameObject.Find ("ParentalCenterScene").GetComponentInChildren<ScrollRect>();
 			Debug.Log (scroll.name);
-			// 0.5 puts the view halfway; 0 would be the bottom and 1 the top in vertical
-			// normalized position.
-			scroll.verticalNormalizedPosition = 0.5f;
+			// 1 is the top in vertical normalized position, 0 the bottom.
+			scroll.verticalNormalizedPosition = 1f;
 		}
 
 		/// <summary>
@@ -368,6 +367,7 @@ namespace Ricimi
 			rects [25].SetActive (false);
 			rects [0].SetActive (false);
 			rects [2].SetActive (false);
+			rects [1].SetActive (true);
         }
 		public void ReturnToParentalCenter(){
 			rects[12].SetActive(false);
