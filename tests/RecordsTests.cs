@@ -218,6 +218,24 @@ public class RecordsTests : TestHost, IDisposable
         Assert.Equal(3 * 12 + 4 * days, GL.vertexCount - before);
     }
 
+    // Ten y labels on a 200-pixel axis: ten grid steps, and a bar of the top value (10) reaches the top.
+    [Fact]
+    public void AYLabelListSetsTheChartsGridStepsAndBarHeights()
+    {
+        var chart = BrushingScene.Add<BarChart_GPC>("Chart", null);
+        chart._areaHeight = 300;
+        chart._xyMargin = 50;
+        chart._ydataList = Enumerable.Range(1, 10).Select(i => i.ToString()).ToList();
+        chart._dataList.Add(10);
+        Host.Frame(0.05f);
+        int before = GL.vertexCount;
+        Host.Frame(0.05f);
+        // 2 axes, 9 grid lines (the top one is skipped) and the bar.
+        Assert.Equal(4 + 18 + 4, GL.vertexCount - before);
+        var points = (List<Vector3>)typeof(BarChart_GPC).GetField("_lineInfo", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(chart);
+        Assert.Equal(50f, points[0].y, 3);
+    }
+
     [Fact]
     public void TemperatureChartShowsTheWeeksTemperaturesTheGameKept()
     {

@@ -67,8 +67,8 @@ public class BarChart_GPC : MonoBehaviour
         //计算y、x轴间距
         if (_ydataList.Count > 0)
         {
-            // Label lists override the segment counts for spacing, so y grid lines and y labels
-            // follow different counts when _ydataList is set.
+            // A y label list sets the segment count, so grid lines, value steps and labels follow it.
+            _ySegment = _ydataList.Count;
             _ySpacing = _yLength / _ydataList.Count;
         }
         else
