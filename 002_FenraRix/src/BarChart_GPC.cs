@@ -112,11 +112,10 @@ public class BarChart_GPC : MonoBehaviour
         }
         else
         {
-            // Always five labels, matching _ySegment only when it is 5; each reads i times the
-            // step, ignoring _yStart.
-            for (int i = 1; i < 6; i++)
+            // One label per segment, each reading the value at its grid line.
+            for (int i = 1; i < _ySegment + 1; i++)
             {
-                string _newstring = (i * _yValueSpace).ToString();
+                string _newstring = (_yStart + i * _yValueSpace).ToString();
                 GUI.Label(new Rect(20, _areaHeight - _ySpacing * i - (_xyMargin - 30) - 45, _newstring.Length * 10, _wenziHeight), _newstring, txtStyle);
             }
         }
@@ -169,17 +168,15 @@ public class BarChart_GPC : MonoBehaviour
 
 
         //计算各点信息
+        _lineInfo.Clear();
         if (_dataList.Count > 0)
         {
-            // Points are rebuilt only when data exists; with an empty list the previous points
-            // keep being drawn.
-            _lineInfo.Clear();
             for (int i = 0; i < _dataList.Count; i++)
             {
                 float _value = _dataList[i];
                 // Converts a value into grid steps, then into pixels upward from the baseline at
                 // _yLength plus margin.
-                float _valueDivY = _value / _yValueSpace;
+                float _valueDivY = (_value - _yStart) / _yValueSpace;
                 _lineInfo.Add(new Vector3(i * _xSpacing + _xyMargin, _yLength - _valueDivY * (_ySpacing) + _xyMargin, 0));
             }
         }
