@@ -46,19 +46,19 @@ namespace FenraRix
 			FindOrthonormals(axis, out orthonormal1, out orthonormal2);
 			
 			// Draw original orthonormals
-			if (!drawLines) {
+			if (drawLines) {
 				Debug.DrawLine(Vector3.zero, orthonormal1 * 10, Color.red);
 				Debug.DrawLine(Vector3.zero, orthonormal2 * 10, Color.yellow);
 			}
 			// Find a transformed axis
 			Vector3 transformed = q * orthonormal1;
-			if (!drawLines) Debug.DrawLine(Vector3.zero, transformed * 10, Color.blue);
+			if (drawLines) Debug.DrawLine(Vector3.zero, transformed * 10, Color.blue);
 			
 			// Project this vector into plane 1
 			Vector3 direction1 = transformed - Vector3.Dot(transformed, axis) * axis;
 			direction1.Normalize();
 
-			if (!drawLines) Debug.DrawLine(Vector3.zero, direction1 * 10, Color.green);
+			if (drawLines) Debug.DrawLine(Vector3.zero, direction1 * 10, Color.green);
 			
 			// Find the angle between the direction and Axis1
 			float angle = (float)Mathf.Acos(Vector3.Dot(orthonormal1, direction1));
