@@ -46,17 +46,15 @@ public class BrushRecord : MonoBehaviour
         // Each subscription here needs its matching removal in OnDisable, or an inactive screen
         // would keep receiving callbacks and repainting.
         BackServer.GetInstance().OnSelectEventDataPM += GetEventBrushRecordCallBackPM;
-        // Options are appended on every enable; closeTracking clears them, so enabling again
-        // without that call shows the list twice.
-        dropdown.AddOptions(_position);
         dropdown.transform.GetChild(0).GetComponent<Text>().text = "Outside";
-        // The Chinese list is assigned after AddOptions has already run, so the dropdown entries
-        // stay in English and only the caption text changes.
         if (Application.systemLanguage.ToString() == "ChineseSimplified" || Application.systemLanguage.ToString() == "Chinese")
         {
             _position = new List<string> { "外侧", "内侧", "咬合面" };
             dropdown.transform.GetChild(0).GetComponent<Text>().text = "外侧";
         }
+        // The options are rebuilt on every enable, in the system's language.
+        dropdown.ClearOptions();
+        dropdown.AddOptions(_position);
         // Forces the first option, outer surfaces, each time the screen opens.
         dropdown.value = 0;
 
@@ -269,10 +267,6 @@ public class BrushRecord : MonoBehaviour
                 catch (System.Exception)
                 {
                     Debug.Log("NotContainsKey!");
-                   
-                    // In the upper row a missing inside key counts as 0 and shows red, while the
-                    // lower row loop keeps the default 3 and shows green.
-                    _recordsec = 0;
                 }
 
 
