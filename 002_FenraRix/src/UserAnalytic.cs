@@ -29,6 +29,7 @@ public class UserAnalytic : MonoBehaviour
     {
         if (dropdown != null)
         {
+            dropdown.ClearOptions();
             dropdown.AddOptions(_position);
         }
 
@@ -130,8 +131,8 @@ public class UserAnalytic : MonoBehaviour
             }
 
         }
-        // When Date is empty this is 0/0 in double arithmetic, which gives NaN.
-        avg /= parsedData.Date.Count;
+        // A month without dates averages to 0.
+        avg /= Math.Max(parsedData.Date.Count, 1);
 
         if (strday == "day")
         {
@@ -226,6 +227,8 @@ public class UserAnalytic : MonoBehaviour
         }
         catch (Exception)
         {
+            // A reply that fails to parse or falls short counts as no data, as "lose" does.
+            bg.SetActive(true);
         }
     }
 
