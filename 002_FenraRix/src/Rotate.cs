@@ -127,8 +127,14 @@ public class Rotate : MonoBehaviour
         {
             XmlSerializer serializer = new XmlSerializer(typeof(TMPLastGrushSession));
             FileStream file = File.Open(Application.persistentDataPath + "/lastGrushSession.dat", FileMode.Open);
-            lastGrushSessionData = (TMPLastGrushSession)serializer.Deserialize(XmlReader.Create(file));
-            file.Close();
+            try
+            {
+                lastGrushSessionData = (TMPLastGrushSession)serializer.Deserialize(XmlReader.Create(file));
+            }
+            finally
+            {
+                file.Close();
+            }
             if (lastGrushSessionData != null)
             {
                 return true;

@@ -47,8 +47,14 @@ public class TMPreadTheLastSession : MonoBehaviour
             FileStream file = File.Open(Application.persistentDataPath + "/lastGrushSession.dat", FileMode.Open);
             // Read as DataCenterScript.Save writes it; Deserialize throws if the file holds anything
             // other than that XML.
-            lastGrushSessionData = (TMPLastGrushSession)serializer.Deserialize(XmlReader.Create(file));
-            file.Close();
+            try
+            {
+                lastGrushSessionData = (TMPLastGrushSession)serializer.Deserialize(XmlReader.Create(file));
+            }
+            finally
+            {
+                file.Close();
+            }
             if (lastGrushSessionData != null)
                 return true;
         }
