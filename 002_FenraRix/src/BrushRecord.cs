@@ -267,6 +267,9 @@ public class BrushRecord : MonoBehaviour
                 catch (System.Exception)
                 {
                     Debug.Log("NotContainsKey!");
+                   
+                    // In both rows a missing inside key counts as 0 and shows red.
+                    _recordsec = 0;
                 }
 
 
@@ -304,6 +307,7 @@ public class BrushRecord : MonoBehaviour
                 catch (System.Exception)
                 {
                     Debug.Log("NotContainsKey!");
+                    _recordsec2 = 0;
                 }
 
 
