@@ -388,7 +388,7 @@ public class OtherGamesTests : TestHost
         var r = Winning(60);
         Assert.Equal("Score: 60", r.One.thisText.text);
         Assert.Equal(new[] { true, true, false }, new[] { r.One.star1.visible, r.One.star2.visible, r.One.star3.visible });
-        Assert.Equal(new[] { DateTime.Now.ToString("MM-dd") }, Lines("Times.txt"));
+        Assert.Equal(new[] { DateTime.Now.ToString("yyyy-MM-dd") }, Lines("Times.txt"));
         Assert.Equal(new[] { "60" }, Lines("Factor.txt"));
         Assert.Equal(new[] { "1" }, Lines("Counts.txt"));
     }
@@ -396,7 +396,7 @@ public class OtherGamesTests : TestHost
     [Fact]
     public void DailyFilesStartANewLineOnANewDayAndAverageTheSessionsOfTheDay()
     {
-        string yesterday = DateTime.Now.AddDays(-1).ToString("MM-dd"), today = DateTime.Now.ToString("MM-dd");
+        string yesterday = DateTime.Now.AddDays(-1).ToString("yyyy-MM-dd"), today = DateTime.Now.ToString("yyyy-MM-dd");
         File.WriteAllLines(Path.Combine(Application.persistentDataPath, "Times.txt"), new[] { yesterday });
         File.WriteAllLines(Path.Combine(Application.persistentDataPath, "Factor.txt"), new[] { "50" });
         File.WriteAllLines(Path.Combine(Application.persistentDataPath, "Counts.txt"), new[] { "4" });

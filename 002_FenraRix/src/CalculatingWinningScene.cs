@@ -44,8 +44,8 @@ public class CalculatingWinningScene : MonoBehaviour
         if (i == 0)
         {
             DateTime time = DateTime.Now;
-            // The "MM-dd" format has no year, so the same day in different years compares equal.
-            string date = time.ToString("MM-dd");
+            // The year is kept, so the same day in another year starts a new line.
+            string date = time.ToString("yyyy-MM-dd");
             times.Add(date);
             factors.Add(factor);
 
