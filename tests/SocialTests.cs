@@ -1,5 +1,7 @@
 using System;
 using System.Linq;
+using System.Net;
+using System.Net.Sockets;
 using System.Threading;
 using LitJson;
 using UnityEngine;
@@ -379,5 +381,22 @@ public class SocialTests : TestHost, IDisposable
         Wait(() => canvas.GetChild(3).gameObject.activeSelf);
         Assert.Equal("Jonah 412", MainScene.At<Text>(canvas, 3, 0, 2, 1, 0, 0).text);
         Assert.Equal("Mira 388", MainScene.At<Text>(canvas, 3, 0, 2, 1, 0, 1).text);
+    }
+
+    [Fact]
+    public void AServerClosingTheConnectionEndsTheReading()
+    {
+        var listener = new TcpListener(IPAddress.Loopback, 0);
+        listener.Start();
+        a.port = ((IPEndPoint)listener.LocalEndpoint).Port;
+        user.gameState = GameState.Gaming;
+        a.ConnectToServer();
+        using (var s = listener.AcceptSocket())
+        {
+            s.Shutdown(SocketShutdown.Send);
+            Thread.Sleep(200);
+        }
+        listener.Stop();
+        Assert.Empty(a.messageQueue);
     }
 }

@@ -759,7 +759,7 @@ public class Client : MonoBehaviour
         while (true)
         {
             // Connected only reflects the last operation. A closed peer makes Receive return 0,
-            // and this loop keeps reading empty strings.
+            // which ends this loop below.
             if (!clientSocket.Connected)
             {
                 break;
@@ -775,6 +775,11 @@ public class Client : MonoBehaviour
             catch (Exception)
             {
                 // Closing the socket in OnDestroy ends a Receive in progress with an exception.
+                break;
+            }
+            if (length == 0)
+            {
+                // The server closed the connection.
                 break;
             }
             string recTemp = System.Text.Encoding.UTF8.GetString(data, 0, length);
