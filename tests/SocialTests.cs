@@ -381,6 +381,10 @@ public class SocialTests : TestHost, IDisposable
         Wait(() => canvas.GetChild(3).gameObject.activeSelf);
         Assert.Equal("Jonah 412", MainScene.At<Text>(canvas, 3, 0, 2, 1, 0, 0).text);
         Assert.Equal("Mira 388", MainScene.At<Text>(canvas, 3, 0, 2, 1, 0, 1).text);
+        // The server's "=" after the last score is not part of it.
+        social.Send("A", "PKResult:B#Mira#90%C#Jonah#80=");
+        Wait(() => MainScene.At(canvas, 3, 0, 2, 1, 0).childCount == 4);
+        Assert.Equal("Jonah 80", MainScene.At<Text>(canvas, 3, 0, 2, 1, 0, 3).text);
     }
 
     [Fact]

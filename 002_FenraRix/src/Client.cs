@@ -766,7 +766,7 @@ public class Client : MonoBehaviour
             }
             // Receive returns however many bytes arrived, up to 1024, so one read can hold part of
             // a message or several messages. The server ends each message with "=", but this code
-            // does not split on it.
+            // does not split on it; only the trailing "=" is dropped.
             int length;
             try
             {
@@ -782,7 +782,7 @@ public class Client : MonoBehaviour
                 // The server closed the connection.
                 break;
             }
-            string recTemp = System.Text.Encoding.UTF8.GetString(data, 0, length);
+            string recTemp = System.Text.Encoding.UTF8.GetString(data, 0, length).TrimEnd('=');
             // During a game, raw messages are queued for MessageQueueHandle rather than acted on,
             // so the game screen is not interrupted. The queue is only drained once the state is
             // no longer Gaming.
