@@ -274,6 +274,8 @@ public class SocialTests : TestHost, IDisposable
     {
         Connect(a, "A");
         user.gameState = GameState.Gaming;
+        // The queue thread sees the game before the advice comes.
+        Thread.Sleep(100);
         social.Send("A", "proposeMsg:childId:c1,Brush longer,dentist:doc1,Lee");
         Wait(() => a.messageQueue.Count == 1);
         user.gameState = GameState.NotGaming;
