@@ -1,5 +1,7 @@
 using System;
 using System.Linq;
+using System.Net;
+using System.Net.Sockets;
 using System.Threading;
 using LitJson;
 using UnityEngine;
@@ -272,6 +274,8 @@ public class SocialTests : TestHost, IDisposable
     {
         Connect(a, "A");
         user.gameState = GameState.Gaming;
+        // The queue thread sees the game before the advice comes.
+        Thread.Sleep(100);
         social.Send("A", "proposeMsg:childId:c1,Brush longer,dentist:doc1,Lee");
         Wait(() => a.messageQueue.Count == 1);
         user.gameState = GameState.NotGaming;
@@ -379,5 +383,26 @@ public class SocialTests : TestHost, IDisposable
         Wait(() => canvas.GetChild(3).gameObject.activeSelf);
         Assert.Equal("Jonah 412", MainScene.At<Text>(canvas, 3, 0, 2, 1, 0, 0).text);
         Assert.Equal("Mira 388", MainScene.At<Text>(canvas, 3, 0, 2, 1, 0, 1).text);
+        // The server's "=" after the last score is not part of it.
+        social.Send("A", "PKResult:B#Mira#90%C#Jonah#80=");
+        Wait(() => MainScene.At(canvas, 3, 0, 2, 1, 0).childCount == 4);
+        Assert.Equal("Jonah 80", MainScene.At<Text>(canvas, 3, 0, 2, 1, 0, 3).text);
+    }
+
+    [Fact]
+    public void AServerClosingTheConnectionEndsTheReading()
+    {
+        var listener = new TcpListener(IPAddress.Loopback, 0);
+        listener.Start();
+        a.port = ((IPEndPoint)listener.LocalEndpoint).Port;
+        user.gameState = GameState.Gaming;
+        a.ConnectToServer();
+        using (var s = listener.AcceptSocket())
+        {
+            s.Shutdown(SocketShutdown.Send);
+            Thread.Sleep(200);
+        }
+        listener.Stop();
+        Assert.Empty(a.messageQueue);
     }
 }

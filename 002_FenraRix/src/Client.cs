@@ -759,14 +759,14 @@ public class Client : MonoBehaviour
         while (true)
         {
             // Connected only reflects the last operation. A closed peer makes Receive return 0,
-            // and this loop keeps reading empty strings.
+            // which ends this loop below.
             if (!clientSocket.Connected)
             {
                 break;
             }
             // Receive returns however many bytes arrived, up to 1024, so one read can hold part of
             // a message or several messages. The server ends each message with "=", but this code
-            // does not split on it.
+            // does not split on it; only the trailing "=" is dropped.
             int length;
             try
             {
@@ -777,7 +777,12 @@ public class Client : MonoBehaviour
                 // Closing the socket in OnDestroy ends a Receive in progress with an exception.
                 break;
             }
-            string recTemp = System.Text.Encoding.UTF8.GetString(data, 0, length);
+            if (length == 0)
+            {
+                // The server closed the connection.
+                break;
+            }
+            string recTemp = System.Text.Encoding.UTF8.GetString(data, 0, length).TrimEnd('=');
             // During a game, raw messages are queued for MessageQueueHandle rather than acted on,
             // so the game screen is not interrupted. The queue is only drained once the state is
             // no longer Gaming.
