@@ -45,7 +45,7 @@ namespace FenraRix
 
             if (FollowTransform != null)
             {
-                y1 = HelperClass.paravalues(FollowTransform.transform.rotation);
+                y1 = HelperClass.UpTwistDegrees(FollowTransform.transform.rotation);
             }
         }
 

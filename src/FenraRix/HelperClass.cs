@@ -12,9 +12,7 @@ namespace FenraRix
 			q3 = 0.0;
 			
 			// With fewer than 16 bytes, all four outputs stay zero.
-			if (bytes.Length < 16) {
-			}
-			else {
+			if (bytes.Length >= 16) {
 				// Each 4-byte big-endian integer is read as fixed point with 30 fractional bits,
 				// so bytes 40 00 00 00 give 2^30 / 2^30 = 1.0.
 				q0 = HelperClass.GetBigEndianDouble(bytes, 0)/Math.Pow(2, 30);
@@ -25,7 +23,7 @@ namespace FenraRix
 		}
 
 		public static double GetBigEndianDouble (byte[] bytes, int offset) {
-			double value = 0.0f;
+			double value = 0.0;
 			// The top byte shifts as an int, so a set high bit makes the sum negative and the four
 			// bytes read as a signed 32-bit value.
 			value += (bytes[offset    ]) << 24;
@@ -61,7 +59,7 @@ namespace FenraRix
 			if (drawLines) Debug.DrawLine(Vector3.zero, direction1 * 10, Color.green);
 			
 			// Find the angle between the direction and Axis1
-			float angle = (float)Mathf.Acos(Vector3.Dot(orthonormal1, direction1));
+			float angle = Mathf.Acos(Vector3.Dot(orthonormal1, direction1));
 			
 			// Check the angle direction
 			Vector3 cross = Vector3.Cross(orthonormal1, direction1);
@@ -107,35 +105,27 @@ namespace FenraRix
 			orthonormal2.Normalize();
 		}
 
-		public static float paravalues(Quaternion rotation)
+		public static float UpTwistDegrees(Quaternion rotation)
 		{
-			// 57.29578 converts radians to degrees.
-			float para = 57.29578f * FindQuaternionTwist(rotation, Vector3.up, true);
-			
-			return para;
+			return Mathf.Rad2Deg * FindQuaternionTwist(rotation, Vector3.up, true);
 		}
 		
 		public static Vector3 Axis(Quaternion rotation, Quaternion sdkqua, ref double LastProductx, ref double LastProducty, ref double LastProductz, ref double LastProductw, ref float counter, float XScale, float ZScale, ref bool BigJump, ref bool stickMode, ref float stickAngle, ref float lastAngle)
 		{ 
 			// Rounding to three decimals keeps tiny sensor noise out of the per-frame differences.
-			double x =System.Math.Round( ((double) sdkqua.x),3);
-			double y = System.Math.Round(((double) sdkqua.y),3);
-			double z = System.Math.Round(((double) sdkqua.z),3);
-			double w = System.Math.Round(((double) sdkqua.w), 3);
+			double x = Math.Round(sdkqua.x, 3);
+			double y = Math.Round(sdkqua.y, 3);
+			double z = Math.Round(sdkqua.z, 3);
+			double w = Math.Round(sdkqua.w, 3);
 			double xP = x - LastProductx;
-			double yP= y - LastProducty;
 			double zP= z - LastProductz;
-			double wP = w - LastProductw;
 			double xxP = xP * xP;
-			double yyP = zP * zP;
+			double zzP = zP * zP;
 
-			float sqrtX = UnityEngine.Mathf.Sqrt((float)xxP);
-			float sqrtZ = UnityEngine.Mathf.Sqrt((float)yyP);
+			float sqrtX = Mathf.Sqrt((float)xxP);
+			float sqrtZ = Mathf.Sqrt((float)zzP);
 			
 
-
-			float resultLength = 0;
-			Vector3 resultVector = Vector3.zero;;
 			// A change above 0.08 in one call marks a big jump. This holds until the counter runs
 			// down, and then the counter resets to 0.5 seconds.
 			if(sqrtX > 0.08f || sqrtZ > 0.08f)
@@ -155,7 +145,7 @@ namespace FenraRix
 			} 
 			
 			
-				float value = 57.29578f * HelperClass.FindQuaternionTwist(rotation, Vector3.up);
+				float value = Mathf.Rad2Deg * HelperClass.FindQuaternionTwist(rotation, Vector3.up);
 				
 				// This folds the twist into -90 to 90, so 131 becomes -49.
 				if(Mathf.Abs(value) > 90)
