@@ -33,27 +33,26 @@ namespace FenraRix
 			{
 				transform.rotation = FollowTransform.transform.localRotation;
 
-				var LastXAngleR = transform.localEulerAngles.x;
-				var LastZAngleR = transform.localEulerAngles.z;
+				var pitch = transform.localEulerAngles.x;
 
-				bool b;
+				bool flip;
 				// The manual switch flag is cleared once read, so one request flips the side once.
 				if (FollowTransform.ManualUpperLowerChange)
 				{
-					b = FollowTransform.SwitchUpperLower;
+					flip = FollowTransform.SwitchUpperLower;
 					FollowTransform.SwitchUpperLower = false;
 				}
 				else
 				{
 					// Automatic flip when pitched 230-300 degrees while upper, or 50-130 while
 					// lower.
-					b = (transform.localPosition.y > 0f && LastXAngleR >= 230 && LastXAngleR <= 300)
-						|| 	(transform.localPosition.y < 0 && LastXAngleR >= 50 && LastXAngleR <= 130);
+					flip = (transform.localPosition.y > 0f && pitch >= 230 && pitch <= 300)
+						|| 	(transform.localPosition.y < 0 && pitch >= 50 && pitch <= 130);
 				}
 				// While either timeToSwtich flag stays true, y flips every frame.
-				if (b || timeToSwtich2 || timeToSwtich3)
+				if (flip || timeToSwtich2 || timeToSwtich3)
 				{
-					var position = transform.localPosition; ;
+					var position = transform.localPosition;
 					position.y = -position.y;
 					transform.localPosition = position;
 					
