@@ -40,8 +40,7 @@ namespace FenraRix
 		
         void Start()
         {
-            Quaternion q = Quaternion.Euler(0, 0, 0);
-            transform.rotation = q;
+            transform.rotation = Quaternion.identity;
 
             if (FollowTransform != null)
             {
@@ -63,7 +62,7 @@ namespace FenraRix
 			{
 				_stickMode = false;
 				BigJump = false;
-				transform.position = new Vector3(0,0,0);
+				transform.position = Vector3.zero;
 				timer = 0;
 			}
 			
