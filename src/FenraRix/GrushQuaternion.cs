@@ -29,8 +29,7 @@ namespace FenraRix
 			{
 				// 57.3 approximates 180/pi to turn radians into degrees; Atan2 keeps yaw within
 				// about -180 to 180.
-				float yaw = (float)(UnityEngine.Mathf.Atan2((float)(2 * _q1 * _q2 - 2 * _q0 * _q3), (float)(-2 * _q1 * _q1 - 2 * _q3 * _q3 + 1))*57.3);
-				return yaw; 
+				return (float)(UnityEngine.Mathf.Atan2((float)(2 * _q1 * _q2 - 2 * _q0 * _q3), (float)(-2 * _q1 * _q1 - 2 * _q3 * _q3 + 1))*57.3);
 			}
 		}
 
@@ -40,8 +39,7 @@ namespace FenraRix
 			{
 				// Asin yields NaN if rounding pushes the argument past 1 or -1; otherwise pitch is
 				// within about -90 to 90.
-				float pitch = (float)(UnityEngine.Mathf.Asin((float)(2*_q2*_q3 + 2*_q0*_q1))*57.3);
-				return pitch; 
+				return (float)(UnityEngine.Mathf.Asin((float)(2*_q2*_q3 + 2*_q0*_q1))*57.3);
 			}
 		}
 
@@ -49,8 +47,7 @@ namespace FenraRix
 		{
 			get 
 			{
-				float roll = (float)(-UnityEngine.Mathf.Atan2((float)(2 * _q1 * _q3 - 2 * _q0 * _q2), (float)(1 - 2 * _q1 * _q1 - 2 * _q2 * _q2))*57.3);
-				return roll; 
+				return (float)(-UnityEngine.Mathf.Atan2((float)(2 * _q1 * _q3 - 2 * _q0 * _q2), (float)(1 - 2 * _q1 * _q1 - 2 * _q2 * _q2))*57.3);
 			}
 		}
 
