@@ -40,10 +40,6 @@ namespace FenraRix
                 // rather than an exception.
                 float angleOffset = (180f / teeth.Length);
 
-                int middle = (int) (teeth.Length / 2);
-
-                int count = 1;
-
                 foreach (ToothScript tooth in teeth)
                 {
                     TeethList.Add(tooth);
@@ -69,17 +65,15 @@ namespace FenraRix
                     Vector3 position = new Vector3(10f * Mathf.Cos(angle), 0, 8f * Mathf.Sin(angle));
 
                     tooth.transform.localPosition = new Vector3(position.x, 0, position.z);
-
-                    count++;
                 }
             }
         }
 
         public void SetTeethOrder(GrushAPIScript.TeethOrder order)
         {
-            bool ltr = (order == GrushAPIScript.TeethOrder.LeftToRight) ? true : false;
+            bool ltr = order == GrushAPIScript.TeethOrder.LeftToRight;
 
-            char incr = (ltr == false) ? 'J' : 'A';
+            char letter = ltr ? 'A' : 'J';
 
             // Identifiers from 'K' up mark the other row, which runs in reverse, so the direction
             // flips and labels start at 'K' or 'T'. This needs a non-empty list and an identifier
@@ -87,22 +81,22 @@ namespace FenraRix
             if (TeethList[0].Identifier[0] >= 'K')
             {
                 ltr = !ltr;
-                incr = (ltr) ? 'K' : 'T';
+                letter = ltr ? 'K' : 'T';
             }
 
             for (int i = 0; i < TeethList.Count; i++)
             {
                 // Each label is one character stepped from the start, so a row with 10 teeth
                 // covers 'A' to 'J' or 'K' to 'T'.
-                TeethList[i].Identifier = String.Format("{0}", incr);
+                TeethList[i].Identifier = String.Format("{0}", letter);
 
-                if (ltr == true)
+                if (ltr)
                 {
-                    incr++;
+                    letter++;
                 }
                 else
                 {
-                    incr--;
+                    letter--;
                 }
             }
         }
