@@ -46,9 +46,7 @@ namespace FenraRix
         /// </summary>
         public String ToString()
         {
-            String result = (Tooth.Identifier) + "-" + ToothSurface.Identifier + "-" + Type;
-
-            return result;
+            return Tooth.Identifier + "-" + ToothSurface.Identifier + "-" + Type;
         }
     }
 }
