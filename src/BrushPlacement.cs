@@ -45,9 +45,7 @@ public class BrushPlacement : MonoBehaviour {
 		string toothUpdateString = toothUpdate.ToString ();
 
 		char seperator = '-';
-		string[] splitArray = toothUpdateString.Split (seperator);
-
-		return splitArray;
+		return toothUpdateString.Split (seperator);
 
 	}
 
