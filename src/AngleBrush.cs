@@ -10,8 +10,7 @@ public class AngleBrush : MonoBehaviour {
 
 	// Update is called once per frame
 	void Update () {
-        float angleRot = 0.0f;
-        angleRot = Follow.transform.eulerAngles.x - 90.0f;
+        float angleRot = Follow.transform.eulerAngles.x - 90.0f;
 
         Brush.transform.eulerAngles = new Vector3(angleRot, 0, 0);
 
