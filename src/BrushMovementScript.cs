@@ -53,8 +53,6 @@ public class BrushMovementScript : MonoBehaviour
 			if (_currentXTarget != 0)
 			{
 				var position = transform.localPosition;
-				float lastx = position.x;
-
 				if (_currentXTarget < 0)
 					position.x -= _xOffset * Time.deltaTime * _xSpeed;
 				else
@@ -85,7 +83,6 @@ public class BrushMovementScript : MonoBehaviour
 			if (_currentYTarget != 0)
 			{
 				var position = transform.localPosition;
-				float lastY = position.y;
 				if (_currentYTarget < 0)
 					position.y -= _yOffset * Time.deltaTime * _ySpeed;
 				else
