@@ -53,8 +53,7 @@ public class testsdk : MonoBehaviour
 
         if (_messageList != null)
         {
-            string output = string.Empty;
-                   output += (_messageList[0] + "\n" + _messageList[1] + "\n" + _messageList[2] + "\n" + _messageList[3] + "\n" + _messageList[4]);
+            string output = _messageList[0] + "\n" + _messageList[1] + "\n" + _messageList[2] + "\n" + _messageList[3] + "\n" + _messageList[4];
 
             GUI.TextArea(_messageRectangle, output);
         }
