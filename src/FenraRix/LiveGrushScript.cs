@@ -115,10 +115,10 @@ public class LiveGrushScript : MonoBehaviour
             // means ResetMembers restores the handed orientation rather than the old one.
             if (value != _IsLeftHanded)
             {
-                Quaternion pp = transform.rotation;
-                Vector3 v = pp.eulerAngles; v.z = value ? 180 : 0;
-                pp.eulerAngles = v;
-                transform.rotation = pp;
+                Quaternion rotation = transform.rotation;
+                Vector3 euler = rotation.eulerAngles; euler.z = value ? 180 : 0;
+                rotation.eulerAngles = euler;
+                transform.rotation = rotation;
                 LocalRotation = transform.localRotation;
                 GlobalRotation = transform.rotation;
                 _originalRotation = transform.localRotation;
@@ -283,7 +283,7 @@ public class LiveGrushScript : MonoBehaviour
             ret = true;
             BluetoothLEHardwareInterface.WriteCharacteristic(_connectedDeviceID, _service, _charCommands, data, data.Length, true, (characteristic) =>
             {
-                BluetoothLEHardwareInterface.Log(string.Format("**** SendCommandBytes: Write Complete"));
+                BluetoothLEHardwareInterface.Log("**** SendCommandBytes: Write Complete");
                 if (action != null)
                 {
                     action();
@@ -782,9 +782,9 @@ public class LiveGrushScript : MonoBehaviour
                         },
                         (address, characteristic, bytes) =>
                         {
-                            int dc = bytes[bytes.Length - 1];
+                            int level = bytes[bytes.Length - 1];
 
-                            BrushBatteryText.text = (dc * 25).ToString() + "%";
+                            BrushBatteryText.text = (level * 25).ToString() + "%";
                         	
                         });
     }
