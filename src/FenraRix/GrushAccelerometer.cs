@@ -8,9 +8,9 @@ namespace FenraRix
 		private double _dvDX, _dvDY, _dvDZ;
 		private int _count;
 		private float _totalTime;
-		private double _maxDX = 9999;
-		private double _maxDY = 9999;
-		private double _maxDZ = 9999;
+		private double _lastDX = 9999;
+		private double _lastDY = 9999;
+		private double _lastDZ = 9999;
 
 		public Action<double, double, double> AccelerometerCallback;
 		
@@ -34,39 +34,39 @@ namespace FenraRix
 
 			// 9999 marks a window's first sample: it seeds the previous value and clears the sum
 			// and count.
-			if (_maxDX == 9999)
+			if (_lastDX == 9999)
 			{
-				_maxDX = atdx;
+				_lastDX = atdx;
 				_dvDX = 0;
 				_count = 0;
 			}
 			else
 			{
 				// Sums the change in magnitude between consecutive samples.
-				_dvDX += Math.Abs(atdx - _maxDX);
-				_maxDX = atdx;
+				_dvDX += Math.Abs(atdx - _lastDX);
+				_lastDX = atdx;
 			}
-			if (_maxDY == 9999)
+			if (_lastDY == 9999)
 			{
-				_maxDY = atdy;
+				_lastDY = atdy;
 				_dvDY = 0;
 				_count = 0;
 			}
 			else
 			{
-				_dvDY += Math.Abs(atdy - _maxDY);
-				_maxDY = atdy;
+				_dvDY += Math.Abs(atdy - _lastDY);
+				_lastDY = atdy;
 			}
-			if (_maxDZ == 9999)
+			if (_lastDZ == 9999)
 			{
-				_maxDZ = atdz;
+				_lastDZ = atdz;
 				_dvDZ = 0;
 				_count = 0;
 			}
 			else
 			{
-				_dvDZ += Math.Abs(atdz - _maxDZ);
-				_maxDZ = atdz;
+				_dvDZ += Math.Abs(atdz - _lastDZ);
+				_lastDZ = atdz;
 			}
 
 			_count++;
@@ -80,9 +80,9 @@ namespace FenraRix
 				double output_x = _dvDX / _count;
 				double output_y = _dvDY / _count;
 				double output_z = _dvDZ / _count;
-				_maxDX = 9999;
-				_maxDY = 9999;
-				_maxDZ = 9999;
+				_lastDX = 9999;
+				_lastDY = 9999;
+				_lastDZ = 9999;
 				if (AccelerometerCallback != null)
 				{
 					AccelerometerCallback(output_x, output_y, output_z);
