@@ -447,13 +447,13 @@ namespace FenraRix
 				t_tooth_id2="P_inside";
 			}
 			string t_uid = curTime.Year.ToString() + curTime.Month + curTime.Day + curTime.Hour + ":" + curTime.Minute + ":" + curTime.Second;
-			string tmpString1 = curTime.Year + "-" + curTime.Month + "-" + curTime.Day + "@" + curTime.Hour
+			string brushTime = curTime.Year + "-" + curTime.Month + "-" + curTime.Day + "@" + curTime.Hour
 							+ ":" + curTime.Minute + ":" + curTime.Second;
 			string t_data = "t_toooth_id|" + t_tooth_id1 + ",t_grusher_id|" + SceneInfoSync.Instance.GrusherId + 		
-					",t_brush_tooth_time|" + tmpString1 + ",t_brush_tooth_duration|" + factor + 
+					",t_brush_tooth_time|" + brushTime + ",t_brush_tooth_duration|" + factor + 
 					",t_data_id|" + SceneInfoSync.Instance.GrusherId + t_uid;
 			string t_data2 = "t_toooth_id|" + t_tooth_id2 + ",t_grusher_id|" + SceneInfoSync.Instance.GrusherId + 		
-					",t_brush_tooth_time|" + tmpString1 + ",t_brush_tooth_duration|" + factor + 
+					",t_brush_tooth_time|" + brushTime + ",t_brush_tooth_duration|" + factor + 
 					",t_data_id|" + SceneInfoSync.Instance.GrusherId + t_uid;
 			BackServer.GetInstance().PostToServer_Insert("t_brush_tooth_data",t_data);
 			BackServer.GetInstance().PostToServer_Insert("t_brush_tooth_data",t_data2);
@@ -464,12 +464,12 @@ namespace FenraRix
 
 	int FindFactor()
 	{
-		int countDown = Mathf.FloorToInt((timeGoal-currentTime) * 10);
-		if(countDown < 1)
+		int tenthsBrushed = Mathf.FloorToInt((timeGoal-currentTime) * 10);
+		if(tenthsBrushed < 1)
 		{
 			return 1;
 		}
-		else if (countDown < 3)
+		else if (tenthsBrushed < 3)
 		{
 			return 2;
 		}
@@ -809,8 +809,7 @@ namespace FenraRix
 	{
 		string updateString = toothUpdate.ToString();
 		char deliminator = '-';
-		string[] splitString = updateString.Split(deliminator);
-		return splitString;
+		return updateString.Split(deliminator);
 	}
 	
 	bool checkIfSameToothPlacement(ToothUpdateScript toothUpdate)
@@ -1003,7 +1002,7 @@ namespace FenraRix
 	{
 		
 		int timeInterval = 1;
-		string currentTime = curTime.Year.ToString() + curTime.Month + curTime.Day + 
+		string t_uid = curTime.Year.ToString() + curTime.Month + curTime.Day + 
 				curTime.Hour + ":" + curTime.Minute + ":" + curTime.Second;
 		if(curTime.Hour <= 12)
 		{
@@ -1015,11 +1014,10 @@ namespace FenraRix
 		}
 
 		int tempduration = (int)Gameduration;
-		string nowtime = currentTime;
 		string t_data1 = "t_grusher_id|" + SceneInfoSync.Instance.GrusherId + ",t_brush_tooth_event_duration|" + tempduration + ",t_point|" + FinalScore.text+
 			",t_brush_tooth_event_time_interval|" +timeInterval + 
 			",t_brush_tooth_event_time|" + curTime.Year + "-" + curTime.Month + "-" + curTime.Day + "@" + curTime.Hour + ":" + curTime.Minute + ":" + 
-				curTime.Second + ",t_data_id|" + SceneInfoSync.Instance.GrusherId + nowtime;
+				curTime.Second + ",t_data_id|" + SceneInfoSync.Instance.GrusherId + t_uid;
 		t_data1 = t_data1 + ",t_brush_tooth_game_name|" + "牙城堡";
 		BackServer.GetInstance().PostToServer_Insert("t_brush_tooth_event",t_data1);
 		UnityEngine.Debug.Log(t_data1);
