@@ -129,7 +129,7 @@ public class MonsterObjectWithoutMonsterScript : MonoBehaviour
             UpdateCurrentPosition();
         }
 
-        // The timer runs only while the latest tooth update was SurfaceDown on the current
+        // The timer runs only while the latest tooth update was an Enter on the current
         // surface and its monster is still there (after the last one none is).
         if (currentActive && activeMonster != null)
         {
@@ -242,7 +242,7 @@ public class MonsterObjectWithoutMonsterScript : MonoBehaviour
 
     public void OnToothUpdate(ToothUpdateScript toothUpdate)
     {
-        // Any other update, whether a different surface or a type other than SurfaceDown, stops
+        // Any other update, whether a different surface or a type other than Enter, stops
         // the attack.
         if (checkIfSameToothPlacement(toothUpdate) && toothUpdate.Type == ToothUpdateScript.UpdateType.Enter)
         {
@@ -417,9 +417,8 @@ public class MonsterObjectWithoutMonsterScript : MonoBehaviour
     {
         string tmp = toothUpdate.ToString();
         char separator = '-';
-        string[] strList = tmp.Split(separator);
 
-        return strList;
+        return tmp.Split(separator);
     }
 
     bool checkIfSameToothPlacement(ToothUpdateScript toothUpdate)

@@ -140,7 +140,7 @@ public class MonsterObject_Touch : MonoBehaviour {
 			UpdateCurrentPosition ();
 
 		}
-		// The timer runs only while the latest tooth update was SurfaceDown on the monster's
+		// The timer runs only while the latest tooth update was an Enter on the monster's
 		// surface.
 		if (currentActive) {
 			ActiveTimer ();
@@ -279,7 +279,7 @@ public class MonsterObject_Touch : MonoBehaviour {
 	}
 
 	public void OnToothUpdate (ToothUpdateScript toothUpdate) {
-		// Any other update, whether a different surface or a type other than SurfaceDown, stops
+		// Any other update, whether a different surface or a type other than Enter, stops
 		// the attack.
 		if (checkIfSameToothPlacement (toothUpdate) && toothUpdate.Type == ToothUpdateScript.UpdateType.Enter) {
 			currentActive = true;
@@ -443,9 +443,8 @@ public class MonsterObject_Touch : MonoBehaviour {
 	string[] splitToothUpdate (ToothUpdateScript toothUpdate) {
 		string tmp = toothUpdate.ToString();
 		char separator = '-';
-		string[] strList = tmp.Split(separator);
 
-		return strList;
+		return tmp.Split(separator);
 	}
 
 	bool checkIfSameToothPlacement (ToothUpdateScript toothUpdate) {

@@ -209,8 +209,7 @@ namespace FenraRix
         {
             string strtooth = toothUpdate.ToString();
             char delimeter = '-';
-            string[] split = strtooth.Split(delimeter);
-            return split;
+            return strtooth.Split(delimeter);
         }
 
         /* Check if current tooth surface is the targeted one */
