@@ -128,11 +128,6 @@ public class CountDown : MonoBehaviour {
 
 	void UpdateTimer()
 	{
-		int timeSeconds = (int)Math.Floor(currentTime);
-		// Example: 3.74 s left gives timeSeconds 3 and time10ths 7; both are computed but only 0
-		// is shown.
-		int time10ths = (int)Math.Floor((currentTime - timeSeconds) * 10);
-
 		tenthsSeconds.SetNumber(0);
 		image.SetActive (true);
 
