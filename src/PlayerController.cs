@@ -21,8 +21,7 @@ public class PlayerController : MonoBehaviour
     {
         transform.rotation = FollowTransform.transform.localRotation;
         // The object always starts with an identity rotation.
-        Quaternion cameraRotationOffset = Quaternion.Euler(0, 0, 0);
-        transform.rotation = cameraRotationOffset;
+        transform.rotation = Quaternion.identity;
     }
 
     // Update is called once per frame
@@ -46,7 +45,7 @@ public class PlayerController : MonoBehaviour
                 // Orbits around the world origin about the world up axis, opposite to the drag
                 // direction.
                 if (currentY <= 90f || currentY > 260)
-					transform.RotateAround(new Vector3(0, 0, 0), new Vector3(0, 1, 0), -scrollX);
+					transform.RotateAround(Vector3.zero, Vector3.up, -scrollX);
             }
         }
     }
