@@ -34,9 +34,8 @@ public class PlayerController : MonoBehaviour
 
             if (touch.phase == TouchPhase.Moved)
             {
-                // Reads the Mouse X and Mouse Y axes while a touch is moving.
+                // Reads the Mouse X axis while a touch is moving.
                 float scrollX = Input.GetAxis("Mouse X");
-                float scrollY = Input.GetAxis("Mouse Y");
 
                 // Yaw after stepping toward 90° by scrollX degrees. This is used only to limit the
                 // rotation to yaw up to 90° or above 260°.
