@@ -974,7 +974,7 @@ namespace FenraRix
 		//display final score
         this.WinningScene.gameObject.SetActive(true);
 		try{
-		((WinningScene.transform.GetChild (7).GetChild (2).GetChild(4))).GetComponent<Text>().text = FinalScore.text;
+		WinningScene.transform.GetChild (7).GetChild (2).GetChild(4).GetComponent<Text>().text = FinalScore.text;
 		}
 		catch(Exception) {}
 	
