@@ -1145,10 +1145,10 @@ public class GameLogic : MonoBehaviour
         }
         // The duration is the difference between two timers on mo, truncated to whole units.
         int interval = (int)(mo.TotalTime2 - mo.TotalTime);
-        string everytoothinfo = "t_grusher_id|" + SceneInfoSync.Instance.GrusherId + ",t_brush_tooth_event_duration|" + interval + ",t_point|" + points + ",t_brush_tooth_event_time_interval|" + period + ",t_brush_tooth_event_time|" + curTime.Year + "-" + curTime.Month + "-" + curTime.Day + "@" + curTime.Hour + ":" + curTime.Minute + ":" + curTime.Second + ",t_data_id|" + SceneInfoSync.Instance.GrusherId + timeString;
-        everytoothinfo += ",t_brush_tooth_game_name|" + "Adult";
-        Debug.Log("上传的Even数据：" + everytoothinfo);
-        BackServer.GetInstance().PostToServer_Insert("t_brush_tooth_event", everytoothinfo);
+        string eventInfo = "t_grusher_id|" + SceneInfoSync.Instance.GrusherId + ",t_brush_tooth_event_duration|" + interval + ",t_point|" + points + ",t_brush_tooth_event_time_interval|" + period + ",t_brush_tooth_event_time|" + curTime.Year + "-" + curTime.Month + "-" + curTime.Day + "@" + curTime.Hour + ":" + curTime.Minute + ":" + curTime.Second + ",t_data_id|" + SceneInfoSync.Instance.GrusherId + timeString;
+        eventInfo += ",t_brush_tooth_game_name|" + "Adult";
+        Debug.Log("上传的Even数据：" + eventInfo);
+        BackServer.GetInstance().PostToServer_Insert("t_brush_tooth_event", eventInfo);
 
         // The brush's last temperature is stored locally under today's date key.
         GameDataManager.SetFloat(curTime.ToString("yyyy-MM-dd"), mo.liveGrush.LastTemp);
@@ -1252,10 +1252,10 @@ public class GameLogic : MonoBehaviour
 
             // The update text is split on '-' into tooth number, surface name and phase. Only the
             // "Enter" phase switches the current tooth.
-            string[] str = toothUpdate.ToString().Split('-');
+            string[] parts = toothUpdate.ToString().Split('-');
             {
 
-                if (str[2] == "Enter")
+                if (parts[2] == "Enter")
                 {
                     currentTooth = toothUpdate.ToString().Split('-')[0];
                     // A tooth that is not numbered (Tooth Castle's letter teeth) gives 0 and
@@ -1393,36 +1393,36 @@ public class GameLogic : MonoBehaviour
     public void Scorenum()
     {
         
-        int thundred = 0;
-        thundred = this.num(TeethNumber)[0] + this.num(TeethNumberin)[0] + this.num(TeethNumberBi)[0];
+        int hundred = 0;
+        hundred = this.CountBands(TeethNumber)[0] + this.CountBands(TeethNumberin)[0] + this.CountBands(TeethNumberBi)[0];
         int seventy = 0;
-        seventy = this.num(TeethNumber)[1] + this.num(TeethNumberin)[1] + this.num(TeethNumberBi)[1];
+        seventy = this.CountBands(TeethNumber)[1] + this.CountBands(TeethNumberin)[1] + this.CountBands(TeethNumberBi)[1];
         int thirty = 0;
-        thirty = this.num(TeethNumber)[2] + this.num(TeethNumberin)[2] + this.num(TeethNumberBi)[2];
+        thirty = this.CountBands(TeethNumber)[2] + this.CountBands(TeethNumberin)[2] + this.CountBands(TeethNumberBi)[2];
 
         // Integer division runs before the double conversion, so each term is truncated. For
         // example, 10 teeth at full coverage give 10*100/72 = 13, not 13.9.
-        double c = thundred * 100  / 72;
+        double hundredScore = hundred * 100  / 72;
         // This is also integer division before the 0.6 factor. For example, 10 teeth give
         // 10*100/72 = 13, then 13*0.6 = 7.8.
-        double sc = seventy * 100  / 72 * 0.6;
-        double ts = thirty * 100  / 72 * 0.3;
-        double num = c + sc + ts;
+        double seventyScore = seventy * 100  / 72 * 0.6;
+        double thirtyScore = thirty * 100  / 72 * 0.3;
+        double score = hundredScore + seventyScore + thirtyScore;
 
         // Three arrays of 28 counted teeth can reach 84 hits against a base of 72, so the result
         // is capped at 100.
-        if (num > 100)
+        if (score > 100)
         {
-            num = 100;
+            score = 100;
         }
 
 
-        GameDataManager.SetString("BrushdataScore", num.ToString("F0"));
-        ScoreText.text = num.ToString("F0");
+        GameDataManager.SetString("BrushdataScore", score.ToString("F0"));
+        ScoreText.text = score.ToString("F0");
 
 
     }
-    private int[] num(float[] Teeth)
+    private int[] CountBands(float[] Teeth)
     {
         // The result holds counts of surfaces in the full, 0.6-weight and 0.3-weight bands, in
         // that order.
