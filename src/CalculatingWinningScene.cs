@@ -26,8 +26,8 @@ public class CalculatingWinningScene : MonoBehaviour
     public int star3condition = 80;
     public List<int> factors = new List<int>();
     public List<string> times = new List<string>();
-    int i = 0;
-    int j = 1;
+    int saves = 0;
+    int firstCount = 1;
 
     void Start()
     {
@@ -41,7 +41,7 @@ public class CalculatingWinningScene : MonoBehaviour
 
         // Update runs every frame, so i limits the file update to once per instance of this
         // screen.
-        if (i == 0)
+        if (saves == 0)
         {
             DateTime time = DateTime.Now;
             // The year is kept, so the same day in another year starts a new line.
@@ -52,32 +52,32 @@ public class CalculatingWinningScene : MonoBehaviour
             if (IsFile(Application.persistentDataPath, "Times.txt"))
             {
 
-                ArrayList times1 = LoadFile(Application.persistentDataPath, "Times.txt");
+                ArrayList storedTimes = LoadFile(Application.persistentDataPath, "Times.txt");
                 // Only the last stored date is compared, so a new day always starts a new line in
                 // each file.
-                if (!date.Equals(times1[times1.Count - 1]))
+                if (!date.Equals(storedTimes[storedTimes.Count - 1]))
                 {
-                    j = 1;
+                    firstCount = 1;
                     CreateFile2(Application.persistentDataPath, "Times.txt", date);
                     CreateFile(Application.persistentDataPath, "Factor.txt", factor);
-                    CreateFile(Application.persistentDataPath, "Counts.txt", j);
+                    CreateFile(Application.persistentDataPath, "Counts.txt", firstCount);
                 }
                 else
                 {
 
-                    ArrayList factors1 = LoadFile(Application.persistentDataPath, "Factor.txt");
-                    ArrayList Counts = LoadFile(Application.persistentDataPath, "Counts.txt");
-                    int counts = int.Parse((string)Counts[Counts.Count - 1]);
-                    int initFactor = int.Parse((string)factors1[factors1.Count-1]);
+                    ArrayList storedFactors = LoadFile(Application.persistentDataPath, "Factor.txt");
+                    ArrayList storedCounts = LoadFile(Application.persistentDataPath, "Counts.txt");
+                    int counts = int.Parse((string)storedCounts[storedCounts.Count - 1]);
+                    int initFactor = int.Parse((string)storedFactors[storedFactors.Count-1]);
                     // Integer division truncates the running average. For example, 2 sessions
                     // averaging 70 plus a new 41 gives (140 + 41) / 3 = 60.
                     int final_value = (counts * initFactor + factor) / (counts + 1);
                     // A line count is also the 1-based number of the last line, so today's line is
                     // replaced in place.
-                    ChangeData(Application.persistentDataPath, "Factor.txt", factors1.Count, final_value);
+                    ChangeData(Application.persistentDataPath, "Factor.txt", storedFactors.Count, final_value);
                     // The count goes up only after the average that used the old count has been
                     // written.
-                    IncreaseCounts(Application.persistentDataPath, "Counts.txt", Counts.Count);
+                    IncreaseCounts(Application.persistentDataPath, "Counts.txt", storedCounts.Count);
                 }
 
 
@@ -87,9 +87,9 @@ public class CalculatingWinningScene : MonoBehaviour
                 // On the first run, all three files start with one line each and a count of 1.
                 CreateFile2(Application.persistentDataPath, "Times.txt", date);
                 CreateFile(Application.persistentDataPath, "Factor.txt", factor);
-                CreateFile(Application.persistentDataPath, "Counts.txt", j);
+                CreateFile(Application.persistentDataPath, "Counts.txt", firstCount);
             }
-            i++;
+            saves++;
         }
 
         // Languages not listed here leave the label's text unchanged.
@@ -147,24 +147,24 @@ public class CalculatingWinningScene : MonoBehaviour
     }
 
     /// <summary>
-    /// delete_line is 1-based and the whole line is replaced. A number past the end throws
+    /// lineNumber is 1-based and the whole line is replaced. A number past the end throws
     /// IndexOutOfRangeException.
     /// </summary>
-    private void ChangeData(string path, string name, int delete_line, int  factor)
+    private void ChangeData(string path, string name, int lineNumber, int  factor)
     {
         string[] fileListAry = File.ReadAllLines(path + "/" + name);
-        fileListAry[delete_line-1] = factor + string.Empty;
+        fileListAry[lineNumber-1] = factor + string.Empty;
         File.WriteAllLines(path + "/" + name, fileListAry);
     }
 
     /// <summary>
     /// int.Parse throws FormatException if that line is not a whole number.
     /// </summary>
-    private void IncreaseCounts(string path, string name, int delete_line)
+    private void IncreaseCounts(string path, string name, int lineNumber)
     {
         string[] fileListAry = File.ReadAllLines(path + "/" + name);
-        int counts = int.Parse(fileListAry[delete_line-1]) + 1;
-        fileListAry[delete_line-1] = counts + string.Empty;
+        int counts = int.Parse(fileListAry[lineNumber-1]) + 1;
+        fileListAry[lineNumber-1] = counts + string.Empty;
         File.WriteAllLines(path + "/" + name, fileListAry);
     }
 
