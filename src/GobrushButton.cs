@@ -22,12 +22,12 @@ public class GobrushButton : MonoBehaviour
 
 	public void Gobrushbutton()
 	{
-		byte b = Gettime(timetext);
+		byte duration = Gettime(timetext);
 		// Nothing is sent while _charCommandsbool is false, though Gettime has already updated
 		// brushtime.
 		if (LiveGrush._charCommandsbool)
 		{
-			byte b2 = Getmodel(modeltext);
+			byte mode = Getmode(modeltext);
 			TimeSpan timeSpan = DateTime.Now - new DateTime(1970, 1, 1);
 			byte[] array = LiveGrush.UTCdata(timeSpan);
 			// Packet layout: bytes 0-3 are the first four bytes from UTCdata, byte 4 is the mode
@@ -38,8 +38,8 @@ public class GobrushButton : MonoBehaviour
 				array[1],
 				array[2],
 				array[3],
-				b2,
-				b,
+				mode,
+				duration,
 				0,
 				0
 			};
@@ -47,7 +47,7 @@ public class GobrushButton : MonoBehaviour
 		}
 	}
 
-	private byte Getmodel(Text text)
+	private byte Getmode(Text text)
 	{
 		byte result = 1;
 		string text2 = text.text;
