@@ -33,11 +33,11 @@ public class PanTestScript : MonoBehaviour
         // Pointer offset from the screen centre, from -1 to 1. For example, on a 1000 px wide
         // screen with x = 750 and range 1: (750 - 500) / 500 = 0.5, which is 2.5° of yaw. A
         // smaller range reaches the clamp sooner.
-        float maxX = Mathf.Clamp((mp.x - halfWidth) / halfWidth / range, -1f, 1f);
-        float maxY = Mathf.Clamp((mp.y - halfHeight) / halfHeight / range, -1f, 1f);
+        float offsetX = Mathf.Clamp((mp.x - halfWidth) / halfWidth / range, -1f, 1f);
+        float offsetY = Mathf.Clamp((mp.y - halfHeight) / halfHeight / range, -1f, 1f);
 
         // Eases toward the target. At 60 fps, 5/60 ≈ 8% of the gap is closed each frame.
-        mRot = Vector2.Lerp(mRot, new Vector2(maxX, maxY), delta * 5f);
+        mRot = Vector2.Lerp(mRot, new Vector2(offsetX, offsetY), delta * 5f);
         mTrans.localRotation = mStart * Quaternion.Euler(-mRot.y * degrees.y, mRot.x * degrees.x, 0f);
         // Clears any roll the rotation may have picked up.
         transform.eulerAngles = new Vector3(transform.eulerAngles.x, transform.eulerAngles.y, 0);
