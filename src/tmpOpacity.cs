@@ -26,6 +26,6 @@ public class tmpOpacity : MonoBehaviour
         // The alpha comes from the field a, not the opacity argument.
         GetComponent<Renderer>().material.color = new Color(GetComponent<Renderer>().material.color.r,
             GetComponent<Renderer>().material.color.g,
-            GetComponent<Renderer>().material.color.b, 1 * a);
+            GetComponent<Renderer>().material.color.b, a);
     }
 }
