@@ -51,7 +51,7 @@ public class TopOutInVisibility : MonoBehaviour
     }
 
     /// <summary>
-    /// Maps a surface to a placement index: Biting is 1, Interior is 2, anything else is 0.
+    /// Maps a surface to a placement index: Biting is 1, Inside is 2, anything else is 0.
     /// thePlacements needs at least three entries.
     /// </summary>
     int FindPlacement(ToothSurfaceScript newSurface)
