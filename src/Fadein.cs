@@ -6,7 +6,7 @@ public class Fadein : MonoBehaviour {
 		// Use this for initialization
 		void Start () {
 				logo = GetComponent<UnityEngine.UI.Image>();
-				tempcolor = logo.GetComponent<UnityEngine.UI.Image>().color;
+				tempcolor = logo.color;
 		}
 		
 		// Update is called once per frame

@@ -43,7 +43,7 @@ public class brushModebutton : MonoBehaviour
             if (modetoggle[i].isOn)
             {
                 modestext.text = allmodestring[i];
-                mode_ima.GetComponent<Image>().sprite = allmodesprite[i];
+                mode_ima.sprite = allmodesprite[i];
             }
         }
     }
