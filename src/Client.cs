@@ -52,7 +52,7 @@ public class Client : MonoBehaviour
 
     //存储请求好友方账号
     string requestFriend = string.Empty, backinfoFriend = string.Empty, dentistName = string.Empty, proposeMsg = string.Empty,
-        hospital = string.Empty, phoneNum = string.Empty, detEmial = string.Empty, pkInviterAccount = string.Empty,
+        hospital = string.Empty, phoneNum = string.Empty, dentistEmail = string.Empty, pkInviterAccount = string.Empty,
             pkInviterId = string.Empty, pkInviterName = string.Empty, pkInviterGameModeIns = string.Empty, pkInviterGameMode = string.Empty,
             childId = string.Empty;
     /// <summary>
@@ -181,7 +181,7 @@ public class Client : MonoBehaviour
                         dentistName = info[2];
                         hospital = info[3];
                         phoneNum = info[4];
-                        detEmial = info[5];
+                        dentistEmail = info[5];
                     }
                     else
                     {
@@ -272,8 +272,7 @@ public class Client : MonoBehaviour
                     for (int i = 0; i < pkInfos.Length; i++)
                     {
                         string[] pkInfo = pkInfos[i].Split(new char[1] { '#' });
-                        int temp = int.Parse(pkInfo[2]);
-                        mScore[i] = temp;
+                        mScore[i] = int.Parse(pkInfo[2]);
                         mAccount[i] = pkInfo[0];
                         mName[i] = pkInfo[1];
                     }
@@ -466,7 +465,7 @@ public class Client : MonoBehaviour
                 Transform main = GameObject.FindWithTag("Canvas").transform.GetChild(2).GetChild(0).GetChild(0).GetChild(0);
                 int temp = main.childCount;
                 Vector3 pos = new Vector3(-100, -100, -100);
-                GameObject newFriend = Instantiate(pkInvatePrefab, pos, Quaternion.identity) as GameObject;
+                GameObject newFriend = Instantiate(pkInvatePrefab, pos, Quaternion.identity);
                 newFriend.transform.parent = main;
                 newFriend.transform.localScale = new Vector3(1, 1, 1);
                 // Rows stack downward, one row height apart. For a row height of 80 and 3 existing
@@ -483,7 +482,7 @@ public class Client : MonoBehaviour
                 Transform main = GameObject.FindWithTag("Canvas").transform.GetChild(1).GetChild(0).GetChild(0).GetChild(0);
                 int temp = main.childCount;
                 Vector3 pos = new Vector3(-100, -100, -100);
-                GameObject newFriend = Instantiate(pkResponsePrefab, pos, Quaternion.identity) as GameObject;
+                GameObject newFriend = Instantiate(pkResponsePrefab, pos, Quaternion.identity);
                 newFriend.transform.parent = main;
                 newFriend.transform.localScale = new Vector3(1, 1, 1);
                 float y = -temp * newFriend.GetComponent<RectTransform>().rect.height;
@@ -503,7 +502,7 @@ public class Client : MonoBehaviour
                 {
                     int temp = main.childCount;
                     Vector3 pos = new Vector3(-100, -100, -100);
-                    GameObject newFriend = Instantiate(pkResultPrefab, pos, Quaternion.identity) as GameObject;
+                    GameObject newFriend = Instantiate(pkResultPrefab, pos, Quaternion.identity);
                     newFriend.transform.parent = main;
                     newFriend.transform.localScale = new Vector3(1, 1, 1);
                     float y = -temp * newFriend.GetComponent<RectTransform>().rect.height;
@@ -540,7 +539,7 @@ public class Client : MonoBehaviour
             // The first heartbeat is sent after 20 seconds, then one every 300 seconds.
             InvokeRepeating("HeartBeat", 20, 300);
         }
-        catch (Exception e)
+        catch (Exception)
         {
             Debug.Log("连接失败");
         }
@@ -563,7 +562,6 @@ public class Client : MonoBehaviour
     //在addPanel中寻找指定账号
     public void SearchAccount()
     {
-        byte[] searchMes = System.Text.Encoding.UTF8.GetBytes("searchAccount:" + serachAccount.text);
         // The check on Equals(null) is always false for a non-null string. An empty box is caught
         // by the Equals(string.Empty) test.
         if (serachAccount.text.Equals(string.Empty) || serachAccount.text.Equals(null))
@@ -697,7 +695,7 @@ public class Client : MonoBehaviour
         }
         int count = friendList.childCount;
         Vector3 pos = new Vector3(-100, -100, -100);
-        GameObject newFriend = Instantiate(friendPrefabs, pos, Quaternion.identity) as GameObject;
+        GameObject newFriend = Instantiate(friendPrefabs, pos, Quaternion.identity);
         newFriend.transform.parent = friendList;
         newFriend.transform.localScale = new Vector3(1, 1, 1);
         float y = -count * newFriend.GetComponent<RectTransform>().rect.height;
@@ -820,7 +818,7 @@ public class Client : MonoBehaviour
                     dentistName = info[2];
                     hospital = info[3];
                     phoneNum = info[4];
-                    detEmial = info[5];
+                    dentistEmail = info[5];
                 }
                 else
                 {
@@ -904,8 +902,7 @@ public class Client : MonoBehaviour
                 for (int i = 0; i < pkInfos.Length; i++)
                 {
                     string[] pkInfo = pkInfos[i].Split(new char[1] { '#' });
-                    int temp = int.Parse(pkInfo[2]);
-                    mScore[i] = temp;
+                    mScore[i] = int.Parse(pkInfo[2]);
                     mAccount[i] = pkInfo[0];
                     mName[i] = pkInfo[1];
                 }
@@ -1035,7 +1032,7 @@ public class Client : MonoBehaviour
             {
                 clientSocket.Send(exitData);
             }
-            catch (Exception e)
+            catch (Exception)
             {
                 Debug.Log("客户端未连接");
             }
@@ -1054,7 +1051,7 @@ public class Client : MonoBehaviour
                 clientSocket.Shutdown(SocketShutdown.Both);
                 clientSocket.Close();
             }
-            catch (Exception e)
+            catch (Exception)
             {
                 Debug.Log("客户端未连接");
             }
