@@ -30,18 +30,16 @@ public class MainFrame : MonoBehaviour
 
     private void setGameSelectPanelPropertys()
     {
-        string info = string.Empty;
         if (SceneInfoSync.Instance.GrusherId != null && SceneInfoSync.Instance.GrusherId != string.Empty)
         {
             PlayerPrefs.SetInt(SceneInfoSync.Instance.GrusherId + "Gold", SceneInfoSync.Instance.Gold);
             PlayerPrefs.SetInt(SceneInfoSync.Instance.GrusherId + "SilverMedal", SceneInfoSync.Instance.SilverMedal);
             PlayerPrefs.SetInt(SceneInfoSync.Instance.GrusherId + "GoldMedal", SceneInfoSync.Instance.GoldMedal);
             PlayerPrefs.SetInt(SceneInfoSync.Instance.GrusherId + "Diamond", SceneInfoSync.Instance.Diamond);
-            info = string.Format("       :{0}        :{1}        :{2}       :{3}", SceneInfoSync.Instance.Gold, SceneInfoSync.Instance.SilverMedal, SceneInfoSync.Instance.GoldMedal, SceneInfoSync.Instance.Diamond);
-            var Gold = string.Format("{0}", SceneInfoSync.Instance.Gold, SceneInfoSync.Instance.SilverMedal, SceneInfoSync.Instance.GoldMedal, SceneInfoSync.Instance.Diamond);
-            var SilverMedal = string.Format("{1}", SceneInfoSync.Instance.Gold, SceneInfoSync.Instance.SilverMedal, SceneInfoSync.Instance.GoldMedal, SceneInfoSync.Instance.Diamond);
-            var GoldMedal = string.Format("{2}", SceneInfoSync.Instance.Gold, SceneInfoSync.Instance.SilverMedal, SceneInfoSync.Instance.GoldMedal, SceneInfoSync.Instance.Diamond);
-            var Diamond = string.Format("{3}", SceneInfoSync.Instance.Gold, SceneInfoSync.Instance.SilverMedal, SceneInfoSync.Instance.GoldMedal, SceneInfoSync.Instance.Diamond);
+            var Gold = SceneInfoSync.Instance.Gold.ToString();
+            var SilverMedal = SceneInfoSync.Instance.SilverMedal.ToString();
+            var GoldMedal = SceneInfoSync.Instance.GoldMedal.ToString();
+            var Diamond = SceneInfoSync.Instance.Diamond.ToString();
             //gameselectpanel
 
             UIManager.GetInstance().rects[16].transform.GetChild(12).transform.GetChild(0).transform.GetChild(0).GetComponent<Text>().text = Gold;
@@ -136,7 +134,7 @@ public class MainFrame : MonoBehaviour
 
         Debug.Log(child.GetComponent<Childs>().grusherName);
         Debug.Log("avatatr index" + child.GetComponent<Childs>().grusherHeadIndex);
-        var headImageIndex = child.GetComponent<Childs>();
+        var childDetail = child.GetComponent<Childs>();
         // 设置头像
         var  avatarIndex = PlayerPrefs.GetInt(childId + "ChildHeadIndex");
         Debug.Log(avatarIndex);
@@ -148,7 +146,7 @@ public class MainFrame : MonoBehaviour
             }
         }
         // 读取日程
-        UserInfoManager.GetInstance().ReadBrushScheduleFromLocal(headImageIndex);
+        UserInfoManager.GetInstance().ReadBrushScheduleFromLocal(childDetail);
     }
 
     /// <summary>
@@ -159,16 +157,16 @@ public class MainFrame : MonoBehaviour
     {
         var childCenterPos = new Vector3(-100, -100, -100);
         var childGO = Instantiate(parentCenterChildPrefabs, childCenterPos, Quaternion.identity);// 初期位置 見えないところにする
-        var upmountTransform = UIManager.GetInstance().rects[4].transform.GetChild(6).GetChild(0);// 是玩家自己的親人 
-        var number = upmountTransform.childCount;
-        childGO.transform.parent = upmountTransform;
+        var childListTransform = UIManager.GetInstance().rects[4].transform.GetChild(6).GetChild(0);// 是玩家自己的親人 
+        var number = childListTransform.childCount;
+        childGO.transform.parent = childListTransform;
         childGO.transform.localScale = new Vector3(2, 2, 1);
-        var BgHeghit = -number * childGO.GetComponent<RectTransform>().rect.height;
-        childGO.transform.localPosition = new Vector3(0, BgHeghit, 0);
+        var y = -number * childGO.GetComponent<RectTransform>().rect.height;
+        childGO.transform.localPosition = new Vector3(0, y, 0);
         childGO.transform.name = "child" + (number + 2);
         SyncChildInfo(childGO, childID, 3);
-            var circleImg = childGO.GetComponent<Childs>();
-        UserInfoManager.GetInstance().ReadBrushScheduleFromLocal(circleImg);
+            var childDetail = childGO.GetComponent<Childs>();
+        UserInfoManager.GetInstance().ReadBrushScheduleFromLocal(childDetail);
 
     }
 
