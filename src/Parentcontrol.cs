@@ -62,26 +62,26 @@ public class Parentcontrol : MonoBehaviour
         Transform t = UIManager.GetInstance().rects[4].transform.GetChild(2).GetChild(0);
         // The count is read before instantiating, so the first child in the group is named
         // "Child1", the second "Child2", and so on.
-        int xx = t.childCount;
-        GameObject asd = Instantiate(GrusherPrefab, t);
-        asd.name = "Child" + (xx + 1);
+        int count = t.childCount;
+        GameObject grusher = Instantiate(GrusherPrefab, t);
+        grusher.name = "Child" + (count + 1);
         int xxxx = transform.GetChild(0).childCount;
-        Childs childs = asd.GetComponent<Childs>();
+        Childs childs = grusher.GetComponent<Childs>();
         //输入框对象
-        Transform dianjivenuxxx = transform.parent.parent.parent;
+        Transform inputPanel = transform.parent.parent.parent;
 
-        Debug.Log(dianjivenuxxx.GetChild(7).GetChild(3).GetChild(0).name + "!!!!!");
-        childs.grusherName = dianjivenuxxx.GetChild(8).GetChild(3).GetChild(0).GetComponent<InputField>().text;
-        childs.grusherbirth = dianjivenuxxx.GetChild(9).GetChild(3).GetChild(0).GetComponent<InputField>().text;
+        Debug.Log(inputPanel.GetChild(7).GetChild(3).GetChild(0).name + "!!!!!");
+        childs.grusherName = inputPanel.GetChild(8).GetChild(3).GetChild(0).GetComponent<InputField>().text;
+        childs.grusherbirth = inputPanel.GetChild(9).GetChild(3).GetChild(0).GetComponent<InputField>().text;
         // The inputs are cleared only after their text is copied, so the next profile starts with
         // empty fields.
-        dianjivenuxxx.GetChild(8).GetChild(3).GetChild(0).GetComponent<InputField>().text = string.Empty;
-        dianjivenuxxx.GetChild(9).GetChild(3).GetChild(0).GetComponent<InputField>().text = string.Empty;
+        inputPanel.GetChild(8).GetChild(3).GetChild(0).GetComponent<InputField>().text = string.Empty;
+        inputPanel.GetChild(9).GetChild(3).GetChild(0).GetComponent<InputField>().text = string.Empty;
         //性别。
-        bool grusherSix = dianjivenuxxx.GetChild(8).GetChild(4).GetChild(0).GetComponent<Button>().interactable;
+        bool maleButtonInteractable = inputPanel.GetChild(8).GetChild(4).GetChild(0).GetComponent<Button>().interactable;
         // In the gender row, the first button is non-interactable when it is the selected option,
         // which maps to "男".
-        if (grusherSix == false)
+        if (maleButtonInteractable == false)
         {
             childs.grusherSex = "男";
             childs.grusherHeadIndex = 0;
@@ -91,9 +91,9 @@ public class Parentcontrol : MonoBehaviour
             childs.grusherSex = "女";
             childs.grusherHeadIndex = 1;
         }
-        bool dianjivenul = dianjivenuxxx.GetChild(9).GetChild(4).GetChild(0).GetComponent<Button>().interactable;
+        bool firstHandButtonInteractable = inputPanel.GetChild(9).GetChild(4).GetChild(0).GetComponent<Button>().interactable;
         // An interactable first button in the handedness row stores 1; otherwise 0.
-        if (dianjivenul)
+        if (firstHandButtonInteractable)
         {
             childs.grusherUseHand = 1;
         }
@@ -104,10 +104,10 @@ public class Parentcontrol : MonoBehaviour
         // The chosen avatar index replaces the index set by the gender branch above.
         childs.grusherHeadIndex = Avatarindex;//下标
         // Each row is reset so the first button is selected again, ready for the next profile.
-        dianjivenuxxx.GetChild(8).GetChild(4).GetChild(0).GetComponent<Button>().interactable = false;
-        dianjivenuxxx.GetChild(8).GetChild(4).GetChild(1).GetComponent<Button>().interactable = true;
-        dianjivenuxxx.GetChild(9).GetChild(4).GetChild(0).GetComponent<Button>().interactable = false;
-        dianjivenuxxx.GetChild(9).GetChild(4).GetChild(1).GetComponent<Button>().interactable = true;
+        inputPanel.GetChild(8).GetChild(4).GetChild(0).GetComponent<Button>().interactable = false;
+        inputPanel.GetChild(8).GetChild(4).GetChild(1).GetComponent<Button>().interactable = true;
+        inputPanel.GetChild(9).GetChild(4).GetChild(0).GetComponent<Button>().interactable = false;
+        inputPanel.GetChild(9).GetChild(4).GetChild(1).GetComponent<Button>().interactable = true;
         childs.SetUI(3);
         // Only when userStatus is 1 is the child posted. The handler is subscribed before the
         // insert so the server's reply can reach this Childs.
