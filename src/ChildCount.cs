@@ -10,17 +10,17 @@ public class ChildCount : MonoBehaviour {
 
     public int childCount;
     public int curChildCount;
-    bool uFlag = true;
+    bool checking = true;
    
     void Update()
     {
-        if (uFlag)
+        if (checking)
         {
             var count = transform.childCount;
             if (count >= childCount)
             {
                 Debug.Log(transform.name);
-                uFlag = false;
+                checking = false;
             }
         }
         
