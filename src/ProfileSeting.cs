@@ -76,12 +76,12 @@ public class ProfileSeting : MonoBehaviour {
         userName.text = UserInfoManager.GetInstance().UserName;
     }  
     public void openService(int i){
-		GameObject WhoutilitySelf = GameObject.Find("UI_Utilities");
+		GameObject utilities = GameObject.Find("UI_Utilities");
 		if (i == 1) {
-			WhoutilitySelf.transform.GetChild (1).gameObject.SetActive (true);
+			utilities.transform.GetChild (1).gameObject.SetActive (true);
 		}
 		else if (i == 2) {
-			WhoutilitySelf.transform.GetChild (2).gameObject.SetActive (true);
+			utilities.transform.GetChild (2).gameObject.SetActive (true);
 		} else {
 			return;
 		}   
