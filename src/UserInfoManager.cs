@@ -56,7 +56,7 @@ public class UserInfoManager : MonoBehaviour
 
     private void Start()
     {
-        BackServer.GetInstance().OnSelectUserInfoBackEvent += new BackServer.BackMessageOnSelectUserInfo(GetMyAccountInfo);
+        BackServer.GetInstance().OnSelectUserInfoBackEvent += GetMyAccountInfo;
     }
 
     public static UserInfoManager GetInstance()
