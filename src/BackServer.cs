@@ -406,10 +406,10 @@ public class BackServer : MonoBehaviour
             if (operating.Equals("selectMaxPoint"))
             {
 
-                Point pm = JsonMapper.ToObject<Point>(getData.text);
+                Point point = JsonMapper.ToObject<Point>(getData.text);
                 if (OnSelectEventPoint != null)
                 {
-                    OnSelectEventPoint(pm.t_point);
+                    OnSelectEventPoint(point.t_point);
                 }
 
             }
