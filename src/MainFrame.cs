@@ -165,7 +165,7 @@ public class MainFrame : MonoBehaviour
         childGO.transform.localPosition = new Vector3(0, y, 0);
         childGO.transform.name = "child" + (number + 2);
         SyncChildInfo(childGO, childID, 3);
-            var childDetail = childGO.GetComponent<Childs>();
+        var childDetail = childGO.GetComponent<Childs>();
         UserInfoManager.GetInstance().ReadBrushScheduleFromLocal(childDetail);
 
     }
