@@ -18,12 +18,12 @@ public class BrushDatatest : MonoBehaviour
     /// <summary>
     /// Count of packets received so far; it is also the index of the next packet in AlldataList.
     /// </summary>
-    int i;
+    int packetCount;
     /// <summary>
-    /// Frame counter that only advances while a session is running; Update compares it with i to
+    /// Counts frames only while a session runs; Update compares it with packetCount to
     /// detect when packets stop.
     /// </summary>
-    int jsq;
+    int frameCount;
     bool isstart;
 
     public string GrusherId;
@@ -32,8 +32,8 @@ public class BrushDatatest : MonoBehaviour
     public GameObject ts;
 
     /// <summary>
-    /// Holds every packet from every session. Because i is never reset, a group of four is always
-    /// AlldataList[i-3..i].
+    /// Every packet from every session. As packetCount is never reset, a group of four is always
+    /// AlldataList[packetCount-3..packetCount].
     /// </summary>
     public List<byte[]> AlldataList = new List<byte[]>();
     /// <summary>
@@ -44,7 +44,7 @@ public class BrushDatatest : MonoBehaviour
     {
         GrusherId = UserInfoManager.Grush_ID;
         // Each download starts its idle count afresh.
-        jsq = i;
+        frameCount = packetCount;
 
         // Seconds since 1970 from the local clock, not UTC, passed to UTCdata to build the four
         // leading bytes of the command.
@@ -61,21 +61,21 @@ public class BrushDatatest : MonoBehaviour
             AlldataList.Add(databyte);
             img.SetActive(true);
             isstart = true;
-            Debug.Log("" + AlldataList.Count + "这是第" + (i + 1) + "条数据：" + Showdata(databyte));
-            // A group is complete on every fourth packet: when i = 3, 7, 11 and so on. If one
+            Debug.Log("" + AlldataList.Count + "这是第" + (packetCount + 1) + "条数据：" + Showdata(databyte));
+            // Every fourth packet completes a group: when packetCount is 3, 7, 11 and so on. If one
             // packet is lost, every later group is shifted by one and fails the 0xAA 0x55 check.
-            if ((i+1)%4==0)
+            if ((packetCount+1)%4==0)
             {
                 List<byte[]> _codeList = new List<byte[]>();
-                _codeList.Add(AlldataList[i - 3]);
-                _codeList.Add(AlldataList[i - 2]);
-                _codeList.Add(AlldataList[i - 1]);
-                _codeList.Add(AlldataList[i]);
+                _codeList.Add(AlldataList[packetCount - 3]);
+                _codeList.Add(AlldataList[packetCount - 2]);
+                _codeList.Add(AlldataList[packetCount - 1]);
+                _codeList.Add(AlldataList[packetCount]);
                 // The list passed to the coroutine is a new list, so packets that arrive later do
                 // not change it.
                 StartCoroutine(GetBurshdata(_codeList));
             }
-            i++;
+            packetCount++;
         });
     }
     /// <summary>
@@ -335,7 +335,7 @@ public class BrushDatatest : MonoBehaviour
         // is turned into a time with no time zone conversion.
         DateTime dtStart = DateTime.Parse("1970-01-01 00:00:00");
         timeStampToDateTime = dtStart.AddSeconds(starttime);
-        int _lengthofstar = 1;
+        int _timeInterval = 1;
         // The parts are joined as text. For example, 2024-5-6 at 7:08:09 gives "2024567:8:9".
         // This string forms the second half of t_data_id, and the other uploads build it the same
         // way, so they share one id.
@@ -343,20 +343,19 @@ public class BrushDatatest : MonoBehaviour
             + (timeStampToDateTime.Minute) + ":" + (timeStampToDateTime.Second);
         if (timeStampToDateTime.Hour <= 12)
         {
-            _lengthofstar = 1;
+            _timeInterval = 1;
         }
         else
         {
-            _lengthofstar = 2;
+            _timeInterval = 2;
         }
-        int durtaion = ((int)(endtime - starttime));
 
         // The record is sent as comma-separated field|value pairs, so no value may contain a comma
         // or a pipe.
         string info = "t_grusher_id|" + GrusherId +
-            ",t_brush_tooth_event_duration|" + durtaion.ToString() +
-            ",t_point|" + (int)(endtime - starttime) +
-            ",t_brush_tooth_event_time_interval|" + _lengthofstar +
+            ",t_brush_tooth_event_duration|" + duration +
+            ",t_point|" + duration +
+            ",t_brush_tooth_event_time_interval|" + _timeInterval +
             ",t_brush_tooth_event_time|" + timeStampToDateTime.Year + "-" + timeStampToDateTime.Month + "-" + timeStampToDateTime.Day +
             "@" + timeStampToDateTime.Hour + ":" + timeStampToDateTime.Minute + ":" + timeStampToDateTime.Second +
             ",t_data_id|" + GrusherId + _datatime;
@@ -454,18 +453,18 @@ public class BrushDatatest : MonoBehaviour
     }
 
     /// <summary>
-    /// The gap jsq - i grows by one each frame and shrinks by one with each packet. When it passes
+    /// frameCount - packetCount grows by one a frame and shrinks by one a packet. When it passes
     /// 600, the session is stopped: a start command is sent with byte 6 set to 0 instead of 128.
     /// </summary>
     private void Update()
     {
         if (isstart)
         {
-            jsq++;
-            if ((jsq) - i > 600)
+            frameCount++;
+            if (frameCount - packetCount > 600)
             {
                 img.SetActive(false);
-                opents();
+                ShowHint();
                 //停止接收数据
                 Debug.Log("此处停止");
                 TimeSpan _tiemspan = DateTime.Now - new DateTime(1970, 1, 1);
@@ -480,7 +479,7 @@ public class BrushDatatest : MonoBehaviour
         }
     }
 
-    void opents()
+    void ShowHint()
     {
         ts.SetActive(true);
         StartCoroutine(StartTime());
