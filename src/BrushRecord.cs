@@ -32,7 +32,7 @@ public class BrushRecord : MonoBehaviour
     public Dropdown dropdown;
 
     /// <summary>
-    /// Seconds the no-data hint stays visible; opents resets this to 5 on every call.
+    /// Seconds the no-data hint stays visible; ShowHint resets this to 5 on every call.
     /// </summary>
     private float TotalTime = 5;
     public GameObject ts;
@@ -76,11 +76,11 @@ public class BrushRecord : MonoBehaviour
     /// </summary>
     public void showFull(int index)
     {
-        if (index == 0)
+        if (index == (int)ToothSurfaceScript.Position.Outside)
         {
             BrushOutSide();
         }
-        else if (index == 1)
+        else if (index == (int)ToothSurfaceScript.Position.Inside)
         {
             BrushInSide();
         }
@@ -127,7 +127,7 @@ public class BrushRecord : MonoBehaviour
             {
                 parnet2.GetChild(i).GetComponent<Image>().color = new Color32(20, 179, 216, 255);
             }
-            opents();
+            ShowHint();
         }
 
         else
@@ -483,12 +483,12 @@ public class BrushRecord : MonoBehaviour
     public bool GetbrushDis(Dictionary<string, double> BrushRecord)
     {
         bool _one_not_havedata = false;
-        double _l = 0;
-        foreach (KeyValuePair<string, double> _m in BrushRecord)
+        double sum = 0;
+        foreach (KeyValuePair<string, double> entry in BrushRecord)
         {
-            _l += _m.Value;
+            sum += entry.Value;
         }
-        if (_l == 0)
+        if (sum == 0)
         {
             _one_not_havedata = true;
         }
@@ -551,8 +551,7 @@ public class BrushRecord : MonoBehaviour
             // A child image that exists under a tooth takes the same colour as the tooth.
             if (parnet.GetChild(i).childCount > 0)
             {
-                Color _current_color2 = _current_color;
-                parnet.GetChild(i).GetChild(0).GetComponent<Image>().color = _current_color2;
+                parnet.GetChild(i).GetChild(0).GetComponent<Image>().color = _current_color;
             }
         }
     }
@@ -634,11 +633,9 @@ public class BrushRecord : MonoBehaviour
             {
                 Color _current_color2 = _current_color;
                 _current_color2 = parnet.GetChild(i).GetComponent<Image>().color;
-                string _des2 = _par_nn + "_up";
                 double _recordsec2 = 3;
                 try
                 {
-                    // This lookup uses _des, not _des2; both hold the same key here.
                     _recordsec2 = BrushRecord[_des];
                 }
                 catch (System.Exception)
@@ -710,7 +707,6 @@ public class BrushRecord : MonoBehaviour
             {
                 Color _current_color2 = _current_color;
                 _current_color2 = parnet2.GetChild(i).GetComponent<Image>().color;
-                string _des2 = _par_nn + "_up";
                 double _recordsec2 = 3;
                 try
                 {
@@ -902,7 +898,7 @@ public class BrushRecord : MonoBehaviour
     /// <summary>
     /// Each call starts the countdown again from 5 seconds.
     /// </summary>
-    private void opents()
+    private void ShowHint()
     {
         ts.SetActive(true);
         TotalTime = 5;
