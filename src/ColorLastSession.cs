@@ -4,6 +4,7 @@ using System;
 using System.Globalization;
 using UnityEngine.UI;
 using GrushDataManage;
+using FenraRix;
 
 /// <summary>
 /// 刷牙记录
@@ -54,8 +55,7 @@ public class ColorLastSession : MonoBehaviour {
 				dropdown.AddOptions(_position);
       year_text.text = System.DateTime.Now.Year.ToString();
 
-				BrushDataLast RecordArray = null;
-				RecordArray = GameDataManager.GetBrushDataLArray();
+				GameDataManager.GetBrushDataLArray();
 		}
 		public static ColorLastSession getInstance() {
 				return _instance;
@@ -107,7 +107,7 @@ public class ColorLastSession : MonoBehaviour {
 						{
 								continue;
 						}
-						BrushRecord.Add(toothId, (double)duration);
+						BrushRecord.Add(toothId, duration);
 						// The buckets match DurationColor: 2 or more is good, 1 up to 2 is middle,
 						// and above 0 is bad. Zero durations are stored but counted in no bucket.
 						if (duration >= 2f)
@@ -150,11 +150,11 @@ public class ColorLastSession : MonoBehaviour {
 		/// surfaces.
 		/// </summary>
 		public void showFull(int index) {
-				if (index == 0)
+				if (index == (int)ToothSurfaceScript.Position.Outside)
 				{
 						showOut();
 				}
-				else if (index == 1)
+				else if (index == (int)ToothSurfaceScript.Position.Inside)
 				{
 						showInside();
 				}
