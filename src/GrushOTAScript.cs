@@ -240,17 +240,17 @@ public class GrushOTAScript
 				int memInfoValue = 0;
 				if ( _memoryType == MEM_TYPE.MEM_TYPE_SUOTA_I2C)
 				{
-					memInfoValue = ( ( (int)(_i2cAddress & 0xFFFF)) << 16) 
-						| ( ( (int)( _i2cSCLAddress)) << 8) 
-						| ( ( (int)(_i2cSDAAddress)) );
+					memInfoValue = ((_i2cAddress & 0xFFFF) << 16) 
+						| (_i2cSCLAddress << 8) 
+						| _i2cSDAAddress;
 				}
 				else if (_memoryType == MEM_TYPE.MEM_TYPE_SUOTA_SPI)
 				{
 					// With the defaults MISO 5, MOSI 6, CS 3, SCK 0 the value is 0x05060300.
-					memInfoValue = ( ( (int)_spiMISOAddress) << 24) 
-						| ( ( (int)_spiMOSIAddress) << 16) 
-						| ( ( (int)_spiCSAddress) << 8) 
-						| ( ( (int)(_spiSCKAddress)) );
+					memInfoValue = (_spiMISOAddress << 24) 
+						| (_spiMOSIAddress << 16) 
+						| (_spiCSAddress << 8) 
+						| _spiSCKAddress;
 				}
 
 				_step = 3;
@@ -295,7 +295,7 @@ public class GrushOTAScript
 
 					// For 1001 bytes after the checksum, the first chunk reports 20/1001, about 1
 					// percent.
-					float progress = (float)(_blockStartByte+chunkStartByte+chunkLength)/(float)dataLength;
+					float progress = (float)(_blockStartByte+chunkStartByte+chunkLength)/dataLength;
 					BluetoothLEHardwareInterface.Log(string.Format("Progress: {0}", (int)(progress * 100)));
 					if (_progressCallback != null)
 						_progressCallback( (int)(progress * 100) );
@@ -385,7 +385,7 @@ public class GrushOTAScript
 	/// </summary>
 	void AppendChecksum()
 	{
-		byte checksum = (byte)0x00;
+		byte checksum = 0x00;
 		int i;
 		for (i = 0; i < _fileData.Length; i++)
 		{
