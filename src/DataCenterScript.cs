@@ -79,7 +79,7 @@ public class DataCenterScript : MonoBehaviour {
         theGrusherDatas=new List<GrusherData>();
         currentGrushSessionData = new GrushSessionData();
 
-		MakeSurfacePair();
+		MakeSurfaceIds();
 	}
 	// Update is called once per frame
 	void Update () {
@@ -89,7 +89,7 @@ public class DataCenterScript : MonoBehaviour {
 	/// <summary>
 	/// Builds 60 surface ids, three per letter A to T in order b, i, o, e.g. Ab, Ai, Ao, Bb.
 	/// </summary>
-	private void MakeSurfacePair()
+	private void MakeSurfaceIds()
 	{
 		surfaces = new List<string>();
 		foreach(string num in new List<string> {"A", "B", "C", "D", "E", "F", "G", "H", "I", "J", "K", "L", "M", "N", "O", "P", "Q", "R", "S", "T"})
