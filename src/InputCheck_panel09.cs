@@ -64,7 +64,7 @@ public class InputCheck_panel09 : MonoBehaviour
         Debug.Log(age);
         if (age < 30&&age > 0)
         {
-            ischildname = true;
+            isAge = true;
         }
         else
         { msg = TTABLE.get("Age is not right!");
@@ -79,13 +79,13 @@ public class InputCheck_panel09 : MonoBehaviour
         string pattern = @"^[a-zA-Z\u4e00-\u9fa5][a-zA-Z0-9\u4e00-\u9fa5]*$";
         if (System.Text.RegularExpressions.Regex.IsMatch(childname, pattern))
         {
-            isAge = true;
+            ischildname = true;
         }
         else
         {
             if(Application.systemLanguage.ToString()=="Japanese")
             {
-                isAge = true;
+                ischildname = true;
                 return;
             }
             msg = TTABLE.get("Name format is wrong!");
