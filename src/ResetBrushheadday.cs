@@ -41,17 +41,14 @@ public class TimeTool
 {
     public static System.DateTime GetFutureTime()
     {
-        System.DateTime Day = System.DateTime.Today.AddDays(90);
-        return Day;
+        return System.DateTime.Today.AddDays(90);
     }
     public static System.DateTime GetNowTime()
     {
-        System.DateTime Day = System.DateTime.Today;
-        return Day;
+        return System.DateTime.Today;
     }
     public static int GetLeadTime(System.DateTime d1, System.DateTime d2)
     {
-        var leadDays = (d1 - d2).Days;
-        return leadDays;
+        return (d1 - d2).Days;
     }
 }
