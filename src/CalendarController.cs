@@ -91,8 +91,7 @@ public class CalendarController : MonoBehaviour
         _yearNumText.text = _dateTime.Year.ToString();
         if (_dateTime.Month.ToString().Length == 1)
         {
-            string _tempMonth = "0" + _dateTime.Month;
-            _monthNumText.text = _tempMonth;
+            _monthNumText.text = "0" + _dateTime.Month;
         }
         else
         {
@@ -224,9 +223,9 @@ public class CalendarController : MonoBehaviour
             {
                 string _time = "" + ds.TimeArray[i].t_brush_tooth_event_time;
                 string _eachday = _time.Split('-', ' ')[2];
-                string _eacyeear = _time.Split('-', ' ')[0];
-                string _eacmonth = _time.Split('-', ' ')[1];
-                Debug.Log("year"+ _eacyeear + "month"+ _eacmonth);
+                string _eachyear = _time.Split('-', ' ')[0];
+                string _eachmonth = _time.Split('-', ' ')[1];
+                Debug.Log("year"+ _eachyear + "month"+ _eachmonth);
                 int _days = int.Parse(_eachday);
                 string _lengthday;
                 _lengthday = "" + (OpenIndex + _days);
@@ -241,7 +240,7 @@ public class CalendarController : MonoBehaviour
                 Debug.Log(_backimage.name + "Day should be colored");
                 // Colours the cell only when the event's year and two-digit month match the
                 // displayed header text.
-                if (transform.GetChild(0).GetChild(0).GetComponent<Text>().text == _eacyeear && transform.GetChild(0).GetChild(1).GetComponent<Text>().text == _eacmonth)
+                if (transform.GetChild(0).GetChild(0).GetComponent<Text>().text == _eachyear && transform.GetChild(0).GetChild(1).GetComponent<Text>().text == _eachmonth)
                 {
                     _backimage.color = new Color32(92,221,255,255);
                     transform.GetChild(1).Find(_daypostion).GetComponent<Button>().interactable = true;
