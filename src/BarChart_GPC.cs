@@ -7,7 +7,7 @@ using System.Collections.Generic;
 /// </summary>
 public class BarChart_GPC : MonoBehaviour
 {
-    private const float _wenziHeight = 80;
+    private const float _labelHeight = 80;
     public float _square = 10;
     public bool _isBox;
     public bool _isLine;
@@ -107,7 +107,7 @@ public class BarChart_GPC : MonoBehaviour
             for (int i = 1, max = _ydataList.Count; i < max+1; i++)
             {
                 string _newstring = _ydataList[i - 1];
-                GUI.Label(new Rect(20, _areaHeight - _ySpacing * i - (_xyMargin - 30) - 10, _newstring.Length * 10, _wenziHeight), _newstring, txtStyle);
+                GUI.Label(new Rect(20, _areaHeight - _ySpacing * i - (_xyMargin - 30) - 10, _newstring.Length * 10, _labelHeight), _newstring, txtStyle);
             }
         }
         else
@@ -116,7 +116,7 @@ public class BarChart_GPC : MonoBehaviour
             for (int i = 1; i < _ySegment + 1; i++)
             {
                 string _newstring = (_yStart + i * _yValueSpace).ToString();
-                GUI.Label(new Rect(20, _areaHeight - _ySpacing * i - (_xyMargin - 30) - 45, _newstring.Length * 10, _wenziHeight), _newstring, txtStyle);
+                GUI.Label(new Rect(20, _areaHeight - _ySpacing * i - (_xyMargin - 30) - 45, _newstring.Length * 10, _labelHeight), _newstring, txtStyle);
             }
         }
         if (_xdataList.Count > 0)
@@ -124,7 +124,7 @@ public class BarChart_GPC : MonoBehaviour
             for (int i = 1, max = _xdataList.Count; i < max + 1; i++)
             {
                 string _newstring = _xdataList[i - 1];
-                GUI.Label(new Rect(_xSpacing * i, _areaHeight - _wenziHeight, _newstring.Length * 10, _wenziHeight), _newstring, txtStyle);
+                GUI.Label(new Rect(_xSpacing * i, _areaHeight - _labelHeight, _newstring.Length * 10, _labelHeight), _newstring, txtStyle);
             }
         }
  
