@@ -213,7 +213,6 @@ public class UserAnalytic : MonoBehaviour
             Transform heat_parent_out = transform.GetChild(0).GetChild(3).GetChild(4).GetChild(0);
             Transform heat_parent_up = transform.GetChild(0).GetChild(3).GetChild(4).GetChild(1);
 
-            int f_index = 0;
             for (int i = 0; i < parsedData.inside.Count; i++)
             {
                 inside_avg.Add(parsedData.inside[i]);
