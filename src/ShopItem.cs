@@ -26,7 +26,7 @@ public class ShopItem : MonoBehaviour
 
     void Start()
     {
-        BackServer.GetInstance().OnSelectGoldInfo += new BackServer.BackMessageOnGoldInfo(GetUserGold);     
+        BackServer.GetInstance().OnSelectGoldInfo += GetUserGold;
     }
 
     /// <summary>
