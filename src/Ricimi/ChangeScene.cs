@@ -76,9 +76,9 @@ namespace Ricimi
 			rects [12].SetActive (false);
 			// The path 24/1/0 depends on the profile panel's child order; inserting or moving a
 			// child before these breaks the lookup.
-			string temp = rects [12].transform.GetChild (24).GetChild (1).GetChild(0).GetComponent <Text> ().text;
+			string level = rects [12].transform.GetChild (24).GetChild (1).GetChild(0).GetComponent <Text> ().text;
 
-			UIManager.GetInstance ().SetDefaultLevel (temp);
+			UIManager.GetInstance ().SetDefaultLevel (level);
 		}
 
 		public void CloseSelf(int index){
@@ -286,13 +286,11 @@ namespace Ricimi
 		}
 
 		public void StartGame1(){
-			// _opened is read but unused here; the scene loads whatever the Bluetooth state is.
-			bool _opened=Game.mBlueToothOpened;
+			// The scene loads whatever the Bluetooth state is.
 			Debug.Log("Game.mBlueToothOpened"+Game.mBlueToothOpened);
 			SceneManager.LoadSceneAsync(gameName);
 		}
 		public void StartGame2(){
-			bool _opened=Game.mBlueToothOpened;
 			Debug.Log("Game.mBlueToothOpened"+Game.mBlueToothOpened);
 			SceneManager.LoadSceneAsync("Doodle");
 		}
