@@ -77,7 +77,7 @@ public class TextExtractor : MonoBehaviour {
         for (int i = 0; i < tList.Count; i++) {
             // The lookup must normalise exactly as MakeDictionary does, or no key will match.
             if (strs.ContainsKey(tList[i].text.Trim().ToUpper())) {
-                tList[i].text = ((string)strs[tList[i].text.Trim().ToUpper()]).ToString();
+                tList[i].text = strs[tList[i].text.Trim().ToUpper()];
             }
         }
         return true;
@@ -113,8 +113,7 @@ public class TextExtractor : MonoBehaviour {
 
 
     string getPath(string fileName) {
-        string path = Application.persistentDataPath + fileName + ".csv";
-        return path;
+        return Application.persistentDataPath + fileName + ".csv";
     }
 
    

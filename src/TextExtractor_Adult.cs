@@ -88,7 +88,7 @@ public class TextExtractor_Adult : MonoBehaviour {
         {
             if (strs.ContainsKey(tList[i].text.Trim().ToUpper()))
             {
-                tList[i].text = strs[tList[i].text.Trim().ToUpper()].ToString();
+                tList[i].text = strs[tList[i].text.Trim().ToUpper()];
             }
         }
         return true;
