@@ -9,28 +9,28 @@ public class vilable : MonoBehaviour
     {
         // Matches by the enum names of Application.systemLanguage; both Chinese and
         // ChineseSimplified give language 1.
-        if (("ChineseSimplified").ToString()== Application.systemLanguage.ToString() || SystemLanguage.Chinese.ToString() == Application.systemLanguage.ToString())
+        if ("ChineseSimplified"== Application.systemLanguage.ToString() || SystemLanguage.Chinese.ToString() == Application.systemLanguage.ToString())
         {
             language = 1;
             theObject.SetActive(false);
         }
-        else if (("English").ToString() == Application.systemLanguage.ToString())
+        else if ("English" == Application.systemLanguage.ToString())
         {
             // theObject is shown only for English.
             language = 2;
             theObject.SetActive(true);
         }
-        else if (("Japanese").ToString() == Application.systemLanguage.ToString()) 
+        else if ("Japanese" == Application.systemLanguage.ToString()) 
         {
             language = 3;
             theObject.SetActive(false);
         }
-        else if (("Spanish").ToString() == Application.systemLanguage.ToString())
+        else if ("Spanish" == Application.systemLanguage.ToString())
         {
             language = 4;
             theObject.SetActive(false);
         }
-        else if (("German").ToString() == Application.systemLanguage.ToString())
+        else if ("German" == Application.systemLanguage.ToString())
         {
             language = 5;
             // For any other language, language keeps its Inspector value and theObject is left in
