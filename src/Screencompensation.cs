@@ -7,12 +7,12 @@ public class Screencompensation : MonoBehaviour {
     void Start () {
         Debug.Log(Screen.width);
         Debug.Log(Screen.height);
-        float a =Screen.width;
-        float b =Screen.height;
-        float c=b/ a;
-        if (c < 1.34)
+        float width =Screen.width;
+        float height =Screen.height;
+        float ratio=height/ width;
+        if (ratio < 1.34)
         {
-            Debug.Log(c);
+            Debug.Log(ratio);
             GrushScreen.GetComponent<RectTransform>().offsetMin = new Vector2(0, -448);
             GrushScreen.GetComponent<RectTransform>().offsetMax = new Vector2(0, 448);
             GrushScreen.GetComponent<RectTransform>().localScale=new Vector3(1, 0.75f, 1);
