@@ -13,9 +13,9 @@ public class SceneInfoSync : MonoBehaviour
 
     public static SceneInfoSync Instance
     {
-        get { return _intance; }
+        get { return _instance; }
     }
-    static SceneInfoSync _intance;
+    static SceneInfoSync _instance;
     /// <summary>
     /// 孩子信息
     /// </summary>
@@ -235,9 +235,9 @@ public class SceneInfoSync : MonoBehaviour
     void Awake()
     {
         // The first instance to wake becomes the shared one; later instances never replace it.
-        if (_intance == null)
+        if (_instance == null)
         {
-            _intance = this;
+            _instance = this;
         }
     }
 
