@@ -39,7 +39,7 @@ public class CalculatingWinningScene : MonoBehaviour
     {
         int factor = this.grushFactorCount.totalFactor;
 
-        // Update runs every frame, so i limits the file update to once per instance of this
+        // Update runs every frame, so saves limits the file update to once per instance of this
         // screen.
         if (saves == 0)
         {

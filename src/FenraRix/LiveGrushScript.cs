@@ -10,8 +10,8 @@ namespace FenraRix
 {
 public class LiveGrushScript : MonoBehaviour
 {
-	public BrushSbuEven BrushEven;
-    public BrushSbuEven BrushdataEven;
+	public BrushSubscribeEvent BrushEven;
+    public BrushSubscribeEvent BrushdataEven;
 
     private bool BrushEvenbool = false;
     public bool BrushdataEvenbool = false;
@@ -19,7 +19,7 @@ public class LiveGrushScript : MonoBehaviour
     public bool _charCommandsbool = false;
     public int _charCommandsnum = 0;
 
-	public delegate void BrushSbuEven();
+	public delegate void BrushSubscribeEvent();
 
 
 
