@@ -2,7 +2,7 @@ using UnityEngine;
 public class Glob : MonoBehaviour
 {
     public static string loadScenename;
-    public static string currentAccountName;
+    public static string cutentCountname;
 	public static string CountCode;
     public static int loginTimes; 
     public static bool isRegistered;
