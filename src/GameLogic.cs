@@ -168,21 +168,21 @@ public class GameLogic : MonoBehaviour
         {
             if (toothObjs[i] != null)
             {
-                var tempColor = toothObjs[i].GetComponent<Image>().color;
+                var tempColor = toothObjs[i].color;
                 tempColor.a = 0.3f;
-                toothObjs[i].GetComponent<Image>().color = tempColor;
+                toothObjs[i].color = tempColor;
             }
             if (toothObjinside[i] != null)
             {
-                var tempColor = toothObjinside[i].GetComponent<Image>().color;
+                var tempColor = toothObjinside[i].color;
                 tempColor.a = 0.3f;
-                toothObjinside[i].GetComponent<Image>().color = tempColor;
+                toothObjinside[i].color = tempColor;
             }
             if (toothObjBi[i] != null)
             {
-                var tempColor = toothObjBi[i].GetComponent<Image>().color;
+                var tempColor = toothObjBi[i].color;
                 tempColor.a = 0.3f;
-                toothObjBi[i].GetComponent<Image>().color = tempColor;
+                toothObjBi[i].color = tempColor;
             }
         }
 
@@ -194,21 +194,21 @@ public class GameLogic : MonoBehaviour
         {
             if (toothObjs[i] != null)
             {
-                var tempColor = toothObjs[i].GetComponent<Image>().color;
+                var tempColor = toothObjs[i].color;
                 tempColor.a = 0.3f;
-                toothObjs[i].GetComponent<Image>().color = tempColor;
+                toothObjs[i].color = tempColor;
             }
             if (toothObjinside[i] != null)
             {
-                var tempColor = toothObjinside[i].GetComponent<Image>().color;
+                var tempColor = toothObjinside[i].color;
                 tempColor.a = 0.3f;
-                toothObjinside[i].GetComponent<Image>().color = tempColor;
+                toothObjinside[i].color = tempColor;
             }
             if (toothObjBi[i] != null)
             {
-                var tempColor = toothObjBi[i].GetComponent<Image>().color;
+                var tempColor = toothObjBi[i].color;
                 tempColor.a = 0.3f;
-                toothObjBi[i].GetComponent<Image>().color = tempColor;
+                toothObjBi[i].color = tempColor;
             }
         }
     }
@@ -219,21 +219,21 @@ public class GameLogic : MonoBehaviour
         {
             if (toothObjs[i] != null)
             {
-                var tempColor = toothObjs[i].GetComponent<Image>().color;
+                var tempColor = toothObjs[i].color;
                 tempColor.a = 1f;
-                toothObjs[i].GetComponent<Image>().color = tempColor;
+                toothObjs[i].color = tempColor;
             }
             if (toothObjinside[i] != null)
             {
-                var tempColor = toothObjinside[i].GetComponent<Image>().color;
+                var tempColor = toothObjinside[i].color;
                 tempColor.a = 1f;
-                toothObjinside[i].GetComponent<Image>().color = tempColor;
+                toothObjinside[i].color = tempColor;
             }
             if (toothObjBi[i] != null)
             {
-                var tempColor = toothObjBi[i].GetComponent<Image>().color;
+                var tempColor = toothObjBi[i].color;
                 tempColor.a = 1f;
-                toothObjBi[i].GetComponent<Image>().color = tempColor;
+                toothObjBi[i].color = tempColor;
             }
         }
     }
@@ -244,21 +244,21 @@ public class GameLogic : MonoBehaviour
         {
             if (toothObjs[i] != null)
             {
-                var tempColor = toothObjs[i].GetComponent<Image>().color;
+                var tempColor = toothObjs[i].color;
                 tempColor.a = 1f;
-                toothObjs[i].GetComponent<Image>().color = tempColor;
+                toothObjs[i].color = tempColor;
             }
             if (toothObjinside[i] != null)
             {
-                var tempColor = toothObjinside[i].GetComponent<Image>().color;
+                var tempColor = toothObjinside[i].color;
                 tempColor.a = 1f;
-                toothObjinside[i].GetComponent<Image>().color = tempColor;
+                toothObjinside[i].color = tempColor;
             }
             if (toothObjBi[i] != null)
             {
-                var tempColor = toothObjBi[i].GetComponent<Image>().color;
+                var tempColor = toothObjBi[i].color;
                 tempColor.a = 1f;
-                toothObjBi[i].GetComponent<Image>().color = tempColor;
+                toothObjBi[i].color = tempColor;
             }
         }
     }
@@ -1393,12 +1393,9 @@ public class GameLogic : MonoBehaviour
     public void Scorenum()
     {
         
-        int hundred = 0;
-        hundred = this.CountBands(TeethNumber)[0] + this.CountBands(TeethNumberin)[0] + this.CountBands(TeethNumberBi)[0];
-        int seventy = 0;
-        seventy = this.CountBands(TeethNumber)[1] + this.CountBands(TeethNumberin)[1] + this.CountBands(TeethNumberBi)[1];
-        int thirty = 0;
-        thirty = this.CountBands(TeethNumber)[2] + this.CountBands(TeethNumberin)[2] + this.CountBands(TeethNumberBi)[2];
+        int hundred = this.CountBands(TeethNumber)[0] + this.CountBands(TeethNumberin)[0] + this.CountBands(TeethNumberBi)[0];
+        int seventy = this.CountBands(TeethNumber)[1] + this.CountBands(TeethNumberin)[1] + this.CountBands(TeethNumberBi)[1];
+        int thirty = this.CountBands(TeethNumber)[2] + this.CountBands(TeethNumberin)[2] + this.CountBands(TeethNumberBi)[2];
 
         // Integer division runs before the double conversion, so each term is truncated. For
         // example, 10 teeth at full coverage give 10*100/72 = 13, not 13.9.

@@ -59,17 +59,17 @@ public class SettingOage : MonoBehaviour
     public void HintDisplay(int i)
     {
         if (i == 1)
-        { hint1.gameObject.SetActive(true); }
+        { hint1.SetActive(true); }
         if (i == 2)
-        { hint2.gameObject.SetActive(true); }
+        { hint2.SetActive(true); }
     }
 
     public void HintRemove(int i)
     {
         if (i == 1)
-        { hint1.gameObject.SetActive(false); }
+        { hint1.SetActive(false); }
         if (i == 2)
-        { hint2.gameObject.SetActive(false); }
+        { hint2.SetActive(false); }
     }
 
 }

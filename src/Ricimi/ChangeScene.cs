@@ -82,11 +82,11 @@ namespace Ricimi
 		}
 
 		public void CloseSelf(int index){
-			rects [index].gameObject.SetActive (false);
+			rects [index].SetActive (false);
 		}
 
 		public void openSelf(int index){
-			rects [index].gameObject.SetActive (true);
+			rects [index].SetActive (true);
 		}
 
 		public void ChangeToChooseAvatar(){
@@ -160,7 +160,7 @@ namespace Ricimi
 
 		public void ChangeToCalendar(){
 			Debug.Log ("great!!!");
-			calenderscene.gameObject.SetActive (true);
+			calenderscene.SetActive (true);
 		}
 
 		public void DeleteGrusher(){
@@ -312,7 +312,7 @@ namespace Ricimi
 				SceneManager.LoadScene ("Loading");
 			} 
 			else {
-				rects [29].gameObject.SetActive (true);
+				rects [29].SetActive (true);
 			}
 			// The last chosen game is saved per grusher even when entry was refused and slot 29
 			// was shown.
@@ -329,7 +329,7 @@ namespace Ricimi
 				SceneManager.LoadScene ("Loading");
 			} 
 			else {
-				rects [29].gameObject.SetActive (true);
+				rects [29].SetActive (true);
 			}
 			PlayerPrefs.SetInt ("LastGame"+SceneInfoSync.Instance.grusherId,1);
 		}
